@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using Ragnarok.Utility;
 
 namespace Ragnarok.ObjectModel
@@ -35,23 +36,37 @@ namespace Ragnarok.ObjectModel
     /// Property store by name that raises PropertyChanged, with dependent properties and lazy
     /// (collected) notices.
     /// </summary>
+    [DataContract]
     public class NotifyObject : INotifyPropertyChanged
     {
         private static readonly Dictionary<Type, List<Tuple<PropertyInfo, DependOnPropertyAttribute>>> dependCache =
             new Dictionary<Type, List<Tuple<PropertyInfo, DependOnPropertyAttribute>>>();
-        private readonly object storeLock = new object();
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        private readonly Dictionary<string, PropertyChangedEventHandler> handlers =
+        private object storeLock = new object();
+        private Dictionary<string, object> values = new Dictionary<string, object>();
+        private Dictionary<string, PropertyChangedEventHandler> handlers =
             new Dictionary<string, PropertyChangedEventHandler>();
-        private readonly List<string> lazyNames = new List<string>();
+        private List<string> lazyNames = new List<string>();
         private int lazyCount;
+
+        /// <summary>
+        /// A data contract derived class is made without a constructor: the store is made here.
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            storeLock = new object();
+            values = new Dictionary<string, object>();
+            handlers = new Dictionary<string, PropertyChangedEventHandler>();
+            lazyNames = new List<string>();
+            SyncRoot = new object();
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// An object to lock on for this object's own synchronization.
         /// </summary>
-        public object SyncRoot { get; } = new object();
+        public object SyncRoot { get; private set; } = new object();
 
         public T GetValue<T>([CallerMemberName] string propertyName = null)
         {
