@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ragnarok.Forms;
 using WhaleLibrary;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 
 namespace WhaleWatcher.AppModes
 {

@@ -17,6 +17,9 @@ namespace WhaleWatcher.AppModes
 	using WhaleLibrary.Model;
 	using WhaleLibrary.Usi;
 	using WhaleLibrary.Usi.Engine;
+	using WhaleWatcher.Model;
+	using WhaleWatcher.Usi;
+	using WhaleWatcher.Usi.Engine;
 	using WhaleLibrary.Command;
 	using Model = WhaleWatcher.Model;
 	using ViewModel = WhaleWatcher.ViewModel;
@@ -99,7 +102,7 @@ namespace WhaleWatcher.AppModes
 				var cengine = engine as UsiComputerEngine;
 				if (cengine != null)
 				{
-					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportEventArgs>((_, __) => engine_ThinkReportChanged(i, __));
+					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportChangedEventArgs>((_, __) => engine_ThinkReportChanged(i, __));
 					cengine.Disconnected += new EventHandler(engine_Disconnected);
 					this.EngineList.Add(cengine);
 				}
@@ -169,7 +172,7 @@ namespace WhaleWatcher.AppModes
 			}
 		}
 		
-		private void engine_ThinkReportChanged(int index, UsiThinkReportEventArgs e)
+		private void engine_ThinkReportChanged(int index, UsiThinkReportChangedEventArgs e)
 		{
 			FormsUtil.UIProcess(() =>
 			{
@@ -267,7 +270,7 @@ namespace WhaleWatcher.AppModes
 					{
 						score.Neg();
 					}
-					LibGlobal.MainBoardModel.EvaluationScore1 = score;
+					LibGlobal.MainBoardModel.EvaluationScore = score;
 				}
 				LibGlobal.MainBoardModel.MoveArrowList = this.ReportList
 					.Select(e => e?.Report?.PVMove)
@@ -524,7 +527,7 @@ namespace WhaleWatcher.AppModes
 			var auto = AutoPlayEx.CreateForFantasy(LibGlobal.NodeTree.Board.Clone(true), report.PVSeq);
 			auto.Score = score;
 			auto.Nodes = preport.Nodes;
-			auto.Priority = preport.Priority;
+			auto.MultiPV = preport.Priority;
 			LibGlobal.AutoPlayManager.AddAutoPlay(auto);
 		}
 		

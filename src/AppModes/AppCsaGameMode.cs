@@ -17,6 +17,7 @@ using WhaleLibrary.Command;
 using WhaleLibrary.Model;
 using WhaleLibrary.Setting;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using WhaleWatcher.Csa;
 using WhaleWatcher.Model;
 using WhaleWatcher.View.Dialog;
@@ -85,7 +86,7 @@ namespace WhaleWatcher.AppModes
 			engine.ThinkReportChanged += Engine_ThinkReportChanged;
 		}
 
-		private void Engine_ThinkReportChanged(object sender, UsiThinkReportEventArgs e)
+		private void Engine_ThinkReportChanged(object sender, UsiThinkReportChangedEventArgs e)
 		{
 			this.report = e.AddedReport;
 		}
@@ -302,8 +303,8 @@ namespace WhaleWatcher.AppModes
 			LibGlobal.EffectManager.InTheBackgroundEffectEnabledMode = true;
 			LibGlobal.EffectManager.InTheCastleEffectEnabledMode = false;
 			var tdata = new UsiTimeData() { TotalTime = this.GameData.TotalTime, Byoyomi = this.GameData.Byoyomi };
-			var type1 = this.EngineTurn == BWType.Black ? this.Engine.EngineType : UsiEngineType.Nothing;
-			var type2 = this.EngineTurn == BWType.White ? this.Engine.EngineType : UsiEngineType.Nothing;
+			var type1 = this.EngineTurn == BWType.Black ? this.Engine.EngineType : UsiEngineType.Null;
+			var type2 = this.EngineTurn == BWType.White ? this.Engine.EngineType : UsiEngineType.Null;
 			LibGlobal.ThinkTimeManager.InitThinkTime(type1, tdata, type2, tdata, NetworkDelaySeconds);
 			FormsUtil.UIProcess(() =>
 				{

@@ -9,6 +9,7 @@ using Ragnarok.ThreeDim;
 using WhaleLibrary;
 using WhaleLibrary.Command;
 using WhaleLibrary.Model;
+using WhaleWatcher.Model;
 using WhaleLibrary.Property;
 using WhaleLibrary.Setting;
 using WhaleWatcher.Command;

@@ -2,6 +2,7 @@ using Ragnarok.Forms.Input;
 using WhaleLibrary.Command;
 using WhaleWatcher.Command;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using Ragnarok.Shogi;
 using WhaleLibrary.Model;
 using WhaleLibrary;
@@ -182,7 +183,7 @@ namespace WhaleWatcher.AppModes
 			LibGlobal.NodeTree.ClearVariations();
 			LibGlobal.NodeTree.SetSelectedAsMain();
 
-			LibGlobal.MainBoardModel.EvaluationScore1 = new Score(BWType.Black, 0);
+			LibGlobal.MainBoardModel.EvaluationScore = new Score(BWType.Black, 0);
 			LibGlobal.MainBoardModel.EvaluationScore2 = new Score(BWType.White, 0);
 			LibGlobal.MainBoardModel.IsUseEvaluationElement2 = true;
 			CurrBoard = LibGlobal.NodeTree.Board.Clone(true);

@@ -1,5 +1,6 @@
 using System;
 using WhaleLibrary.Model;
+using WhaleWatcher.Model;
 using WhaleLibrary.Usi;
 using WhaleLibrary;
 using WhaleLibrary.Command;
@@ -158,7 +159,7 @@ namespace WhaleWatcher.AppModes
 		protected virtual void OnModeSetup()
 		{
 			LibGlobal.NodeTree.CanMakeMoveByGui = true;
-			LibGlobal.NodeTree.EditMode = EditMode.None;
+			LibGlobal.NodeTree.EditMode = EditMode.Normal;
 
 			LibGlobal.ThinkTimeManager.StopLeaveTime();
 
@@ -167,7 +168,7 @@ namespace WhaleWatcher.AppModes
 
 			if ((LibGlobal.AutoPlayManager != null)) {
 				LibGlobal.AutoPlayManager.IsHandleAutoPlay = false;
-				LibGlobal.AutoPlayManager.AutoPlayPicker = new AutoPlayPicker(LibGlobal.AutoPlayManager);
+				LibGlobal.AutoPlayManager.AutoPlayPicker = new AutoPlayPicker();
 				LibGlobal.AutoPlayManager.StopAndClearAutoPlay(true);
 			}
 
@@ -180,8 +181,8 @@ namespace WhaleWatcher.AppModes
 
 
 			if ((this.ModeType != AppModeType.None)) {
-				LibGlobal.MainBoardModel.EvaluationScore1 = new Score();
-				LibGlobal.MainBoardModel.VariationScore1 = null;
+				LibGlobal.MainBoardModel.EvaluationScore = new Score();
+				LibGlobal.MainBoardModel.VariationScore = null;
 				LibGlobal.MainBoardModel.IsUseEvaluationElement2 = false;
 				LibGlobal.MainBoardModel.SetTime(BWType.Black, TimeSpan.Zero, TimeSpan.Zero);
 				LibGlobal.MainBoardModel.SetTime(BWType.White, TimeSpan.Zero, TimeSpan.Zero);

@@ -11,6 +11,8 @@ using WhaleLibrary;
 using WhaleLibrary.Properties;
 using WhaleLibrary.Usi;
 using WhaleLibrary.Model;
+using WhaleWatcher.Model;
+using WhaleWatcher.Usi;
 using WhaleWatcher.ViewModel;
 
 namespace WhaleWatcher.AppModes

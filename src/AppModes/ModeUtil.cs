@@ -9,6 +9,8 @@ using Ragnarok.Shogi;
 using WhaleLibrary;
 using WhaleLibrary.Model;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Model;
+using WhaleWatcher.Usi;
 
 namespace WhaleWatcher.AppModes
 {

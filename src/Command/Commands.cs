@@ -6,6 +6,7 @@ namespace WhaleWatcher.Command {
   using System.Windows.Forms;
   using WhaleLibrary;
   using WhaleLibrary.Command;
+  using View = WhaleWatcher.View;
 
   /// <summary>
   /// アプリケーション共通命令

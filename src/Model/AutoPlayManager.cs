@@ -130,6 +130,16 @@ namespace WhaleWatcher.Model
             get { return Global.Settings.SD_AutoPlayInterval; }
         }
 
+        public TimeSpan AutoPlayBeginningInterval
+        {
+            get { return Global.Settings.SD_AutoPlayBeginningInterval; }
+        }
+
+        public TimeSpan AutoPlayEndingInterval
+        {
+            get { return Global.Settings.SD_AutoPlayEndingInterval; }
+        }
+
         /// <summary>[自動再生処理] 自動再生 ピッカー。</summary>
         public AutoPlayPicker AutoPlayPicker
         {
@@ -213,11 +223,11 @@ namespace WhaleWatcher.Model
         }
 
         /// <summary>[自動再生処理] 自動再生候補の情報を破棄する。</summary>
-        private void ClearAutoPlayList()
+        private void ClearAutoPlayList(bool isClearImportant)
         {
             using (LazyLock())
             {
-                importantAutoPlayList.Clear();
+                if (isClearImportant) importantAutoPlayList.Clear();
                 autoPlayList.Clear();
             }
         }
@@ -333,12 +343,12 @@ namespace WhaleWatcher.Model
         }
 
         /// <summary>リストをクリアし、自動再生を終了する。</summary>
-        /// <remarks>自動再生情報の更新時に呼ばれる。</remarks>
-        public void StopAndClearAutoPlay()
+        /// <remarks>自動再生情報の更新時に呼ばれる。falseなら重要な自動再生は残す。</remarks>
+        public void StopAndClearAutoPlay(bool isClearImportant = true)
         {
             // The queues are cleared before stopping. The stop then fires OnAutoPlayStopped, which
             // finds nothing to start.
-            ClearAutoPlayList();
+            ClearAutoPlayList(isClearImportant);
             StopAutoPlay();
             ResetAutoPlayBaseTime();
         }

@@ -167,7 +167,7 @@ namespace WhaleWatcher.Model
             return true;
         }
 
-        public void StartLeaveTime(BWType turn, Action timeoutCallback)
+        public void StartLeaveTime(BWType turn, Action timeoutCallback = null)
         {
             if(turn == BWType.None)
             {

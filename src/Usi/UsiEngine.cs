@@ -447,6 +447,15 @@ namespace WhaleWatcher.Usi
             this.StartThink(usiData, callback);
         }
 
+        /// <summary>
+        /// Ponders on the think data's board; the result reaches the callback given to PonderHit
+        /// or StopThink.
+        /// </summary>
+        public void StartPonder(UsiStartThinkData data, BoardMove ponder)
+        {
+            this.StartPonder(data.Board, ponder, null);
+        }
+
         private void FireThinkCallback(UsiThinkEventArgs e)
         {
             EventHandler<UsiThinkEventArgs> callback;

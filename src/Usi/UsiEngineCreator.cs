@@ -17,7 +17,7 @@ namespace WhaleWatcher.Usi
 
             switch (engineData.EngineType)
             {
-                case UsiEngineType.None:
+                case UsiEngineType.Null:
                     return new UsiNullEngine();
 
                 case UsiEngineType.Player:

@@ -40,6 +40,7 @@ namespace WhaleWatcher.Usi
             Depth = engine.Depth;
             SelDepth = engine.SelDepth;
             Nodes = engine.Nodes;
+            Nps = engine.Nps;
             Score = engine.Score;
         }
 
@@ -83,6 +84,8 @@ namespace WhaleWatcher.Usi
         /// この局面で探索した（展開した）ノード数を取得、設定します。
         /// </summary>
         public long Nodes { get; set; }
+
+        public long Nps { get; set; }
 
         /// <summary>
         /// この候補手が良いとわかった手の評価値を取得、設定します。

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Ragnarok;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 using Ragnarok.Forms.Converter;
 using Ragnarok.Forms.Shogi;
 using Ragnarok.Utility;
@@ -19,6 +20,7 @@ using Ragnarok.Usi;
 using WhaleLibrary;
 using WhaleLibrary.Command;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using WhaleLibrary.Model;
 using WhaleWatcher;
 using WhaleLibrary.View;
@@ -33,7 +35,7 @@ namespace WhaleWatcher.View
 {
     public class AnalyzeForm : Form
     {
-        private readonly AnalyzeFormViewModel model;
+        private readonly ViewModel.AnalyzeFormViewModel model;
         private readonly BindingsCollection bindings;
         private readonly BindingsCollection bindings2;
         private readonly bool singleMode;
@@ -79,7 +81,7 @@ namespace WhaleWatcher.View
 
         #region Initializer
 
-        public AnalyzeForm(AnalyzeFormViewModel model, bool singleMode)
+        public AnalyzeForm(ViewModel.AnalyzeFormViewModel model, bool singleMode)
         {
             if(model == null) { throw new ArgumentNullException("model"); }
 
@@ -120,7 +122,7 @@ namespace WhaleWatcher.View
             this.SetupLimits();
             this.SetupVisibleColumns();
 
-            ViewUtil.LoadLocationAndSize(this, Global.Settings, "AS_AnalyzeFormOpened", "AS_AnalyzeFormLocation", "AS_AnalyzeFormSize");
+            ViewUtil.LoadLocationAndSize(this, this.bindings, "AS_AnalyzeFormOpened", "AS_AnalyzeFormLocation", "AS_AnalyzeFormSize");
         }
 
         private void MultiPVUpdated()

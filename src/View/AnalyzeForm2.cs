@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Ragnarok;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 using Ragnarok.Forms.Converter;
 using Ragnarok.Shogi;
 using WhaleLibrary;

@@ -2,6 +2,7 @@ using Ragnarok.ObjectModel;
 using System.Collections.Generic;
 using WhaleLibrary.Model;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 
 namespace WhaleWatcher.View
 {
@@ -78,7 +79,7 @@ namespace WhaleWatcher.View
         public bool VisibleNodesColumn { get => Get(ThinkColumnType.Nodes); set => Set(ThinkColumnType.Nodes, value); }
 
         [DependOnProperty(typeof(Settings), nameof(Settings.AS_AnalyzeVisibleColumns))]
-        public bool VisibleNpsColumn { get => Get(ThinkColumnType.NPS); set => Set(ThinkColumnType.NPS, value); }
+        public bool VisibleNpsColumn { get => Get(ThinkColumnType.Nps); set => Set(ThinkColumnType.NPS, value); }
 
         [DependOnProperty(typeof(Settings), nameof(Settings.AS_AnalyzeVisibleColumns))]
         public bool VisibleCurrMoveColumn { get => Get(ThinkColumnType.CurrMove); set => Set(ThinkColumnType.CurrMove, value); }

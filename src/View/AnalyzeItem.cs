@@ -3,15 +3,16 @@ using System.Collections.Generic;
 using Ragnarok.Shogi;
 
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using WhaleWatcher.ViewModel;
 
 namespace WhaleWatcher.View
 {
 	public sealed class AnalyzeItem
 	{
-		AnalyzeFormViewModel model;
+		ViewModel.AnalyzeFormViewModel model;
 
-		public AnalyzeItem(AnalyzeFormViewModel model, UsiPriorityReport preport)
+		public AnalyzeItem(ViewModel.AnalyzeFormViewModel model, UsiPriorityReport preport)
 		{
 			this.model = model;
 			this.PriorityReport = preport;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 using Ragnarok.Forms.Input;
 using Ragnarok.Forms.Shogi.View;
 using Ragnarok.Forms.Utility;

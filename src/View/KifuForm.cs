@@ -13,6 +13,7 @@ using Ragnarok.Shogi;
 using Ragnarok.Controls;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 
 using WhaleWatcher.Model;
 

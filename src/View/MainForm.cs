@@ -14,6 +14,7 @@ using Ragnarok;
 using Ragnarok.Utility;
 using Ragnarok.Forms.Utility;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 using Ragnarok.Forms.Input;
 using Ragnarok.Shogi;
 using Ragnarok.Forms.Shogi.View;
@@ -25,7 +26,8 @@ using WhaleLibrary.Command;
 using WhaleLibrary.View;
 using WhaleLibrary.View.Controls;
 using WhaleLibrary.Effects;
-using WhaleLibrary.ViewModel;
+using WhaleWatcher.Effects;
+using WhaleWatcher.ViewModel;
 
 namespace WhaleWatcher.View {
   public class MainForm:Form {
@@ -41,7 +43,7 @@ namespace WhaleWatcher.View {
     public GLEvaluationElement EvaluationElement2 { get; private set; }
     public EffectManager EffectManager { get; private set; }
 
-    public MainForm(MainBoardViewModel model) {
+    public MainForm(MainViewModel model) {
       if (model == null) {
         throw new ArgumentNullException("model");
       }
@@ -66,7 +68,7 @@ namespace WhaleWatcher.View {
       Text = string.Format("{0} {1}", name.Name, name.Version);
 
       // ウィンドウの位置を設定
-      ViewUtil.LoadLocation(this, Global.Settings, "AS_MainFormOpened", "AS_MainFormLocation");
+      ViewUtil.LoadLocation(this, this.bindings, "AS_MainFormOpened", "AS_MainFormLocation");
 
       if (LibGlobal.FrameTimer != null) {
         LibGlobal.FrameTimer.EnterFrame += FrameTick;
@@ -123,7 +125,7 @@ namespace WhaleWatcher.View {
       CommandManager.AddCommandBinding(settingEvaluationToolStripMenuItem, GLEvaluationElement.OpenEvaluationSettingDialog, EvaluationElement1);
     }
 
-    public void Bind(MainBoardViewModel model) {
+    public void Bind(MainViewModel model) {
       var resultAssetsDir = new Uri(LibGlobal.DataDir, "Evaluation");
       var assetInfos = InfoBase.ReadInfoDirectory<ImageSetInfo>(resultAssetsDir.LocalPath);
 
@@ -131,7 +133,7 @@ namespace WhaleWatcher.View {
       model.BindShogi(ShogiElement, bindings);
       model.BindEvaluation(EvaluationElement1, 1, bindings, assetInfos);
       model.BindEvaluation(EvaluationElement2, 2, bindings, assetInfos);
-      bindings.Add(visibleEvaluationToolStripMenuItem, "Checked", model, "IsUseEvaluation");
+      bindings.Add(visibleEvaluationToolStripMenuItem, "Checked", model, "IsUseEvaluationElement");
       bindings.Add(autoPlayToolStripButton, "Checked", LibGlobal.AutoPlayManager, "IsHandleAutoPlay");
       bindings.Add(moveArrowToolStripButton, "Checked", LibGlobal.MainBoardModel, "IsUseArrowVisible");
       bindings.Add(moveCountToolStripLabel, "Text", LibGlobal.NodeTree, "MoveCount", BindingMode.OneWay, "手数 {0}");
@@ -1004,7 +1006,7 @@ namespace WhaleWatcher.View {
       // 
       this.autoPlayToolStripButton.CheckOnClick = true;
       this.autoPlayToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-      this.autoPlayToolStripButton.Image = ((System.Drawing.Image)(resources.GetObject("autoPlayToolStripButton.Image")));
+      this.autoPlayToolStripButton.Image = global::WhaleWatcher.Properties.Resources.autoplay;
       this.autoPlayToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
       this.autoPlayToolStripButton.Margin = new System.Windows.Forms.Padding(0);
       this.autoPlayToolStripButton.Name = "autoPlayToolStripButton";

@@ -10,6 +10,7 @@ using Ragnarok.Utility;
 using Ragnarok.ObjectModel;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 
 using K = WhaleWatcher.Properties.Resources;
 

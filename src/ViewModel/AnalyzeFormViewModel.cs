@@ -13,6 +13,7 @@ namespace WhaleWatcher.ViewModel
     using WhaleLibrary;
     using WhaleLibrary.Model;
     using WhaleLibrary.Usi;
+    using WhaleWatcher.Usi;
     using WhaleWatcher.Model;
     using Ragnarok;
     using Ragnarok.Utility;

@@ -8,9 +8,11 @@ using Ragnarok.Extra;
 using Ragnarok.ObjectModel;
 using Ragnarok.Utility;
 using Ragnarok.Forms;
+using Ragnarok.Forms.Bindings;
 using Ragnarok.Forms.Shogi;
 using Ragnarok.Forms.Shogi.View;
 using Ragnarok.Shogi;
+using WhaleLibrary.Effects;
 using WhaleWatcher.Model;
 
 namespace WhaleWatcher.ViewModel
@@ -40,7 +42,7 @@ namespace WhaleWatcher.ViewModel
             NodeTree = nodeTree;
             // EditMode is stored on the node tree, not on this object, so this call also changes
             // the edit mode the tree holds.
-            EditMode = EditMode.Move;
+            EditMode = EditMode.Normal;
             ViewSide = BWType.Black;
 
             BlackPlayerName = "先手";
@@ -429,6 +431,91 @@ namespace WhaleWatcher.ViewModel
                     if (totalTime != null) WhiteTotalTime = totalTime.Value;
                 }
             }
+        }
+        #endregion
+
+        #region 盤面と評価値の表示
+        /// <summary>
+        /// 盤面の要素で使う編集モードです。
+        /// </summary>
+        [DependOnProperty("EditMode")]
+        public ShogiEditMode ShogiEditMode
+        {
+            get { return (ShogiEditMode)Enum.Parse(typeof(ShogiEditMode), EditMode.ToString()); }
+        }
+
+        /// <summary>
+        /// 候補手の矢印を表示できるモードかどうかを取得または設定します。
+        /// </summary>
+        public bool CanArrowVisibleMode
+        {
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// 候補手の矢印を表示するかどうかを取得または設定します。
+        /// </summary>
+        public bool IsUseArrowVisible
+        {
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// 候補手の矢印を取得または設定します。
+        /// </summary>
+        public List<MoveArrowInfo> MoveArrowList
+        {
+            get { return GetValue<List<MoveArrowInfo>>(); }
+            set { SetValue(value); }
+        }
+
+        [DependOnProperty("MoveArrowList")]
+        [DependOnProperty("IsUseArrowVisible")]
+        [DependOnProperty("CanArrowVisibleMode")]
+        public List<MoveArrowInfo> VisibleMoveArrowList
+        {
+            get { return (CanArrowVisibleMode && IsUseArrowVisible) ? MoveArrowList : null; }
+        }
+
+        /// <summary>
+        /// 盤面の要素をこのモデルに結び付けます。盤上で指された手は棋譜に加えます。
+        /// </summary>
+        public void BindShogi(GLShogiElement element, BindingsCollection bindings)
+        {
+            bindings.Add(element, "Board", this, "ViewBoard", BindingMode.OneWay);
+            bindings.Add(element, "ViewSide", this, "ViewSide", BindingMode.OneWay);
+            bindings.Add(element, "EditMode", this, "ShogiEditMode", BindingMode.OneWay);
+            bindings.Add(element, "BlackPlayerName", this, "BlackPlayerName", BindingMode.OneWay);
+            bindings.Add(element, "WhitePlayerName", this, "WhitePlayerName", BindingMode.OneWay);
+            bindings.Add(element, "BlackTime", this, "BlackThinkTime", BindingMode.OneWay);
+            bindings.Add(element, "WhiteTime", this, "WhiteThinkTime", BindingMode.OneWay);
+            bindings.Add(element, "PieceBitmap", this, "PieceImage", BindingMode.OneWay);
+            bindings.Add(element, "BoardBitmap", this, "BoardImage", BindingMode.OneWay);
+            bindings.Add(element, "PieceBoxBitmap", this, "PieceBoxImage", BindingMode.OneWay);
+            bindings.Add(element, "BoardOpacity", this, "BoardOpacity", BindingMode.OneWay);
+            bindings.Add(element, "MoveArrowList", this, "VisibleMoveArrowList", BindingMode.OneWay);
+
+            element.MoveDone += (_, e) =>
+            {
+                // A move the tree does not take is undone on screen.
+                if (NodeTree.DoMove(e.Move) == null)
+                    ViewBoard = NodeTree.Board.Clone();
+            };
+            element.BoardEdited += (_, __) => NodeTree.ResetBoard(element.Board.Clone());
+        }
+
+        /// <summary>
+        /// 評価値の要素をこのモデルに結び付けます。indexは1か2です。
+        /// </summary>
+        public void BindEvaluation(GLEvaluationElement element, int index, BindingsCollection bindings, List<ImageSetInfo> imageSetList)
+        {
+            element.ImageSetList = imageSetList;
+            element.SelectedImageSet = imageSetList.FirstOrDefault();
+
+            bindings.Add(element, "Score", this, index == 1 ? "DisplayScore" : "DisplayScore2", BindingMode.OneWay);
+            bindings.Add(element, "IsVisible", this, "IsVisibleEvaluationElement" + index, BindingMode.OneWay);
         }
         #endregion
     }

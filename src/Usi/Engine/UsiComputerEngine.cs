@@ -54,7 +54,7 @@ namespace WhaleWatcher.Usi.Engine
             if (data.ConnectData == null)
                 throw new ArgumentNullException("data.ConnectData");
 
-            if (data.ConnectData.ConnectType == UsiConnectType.Unknown)
+            if (data.ConnectData.ConnectType == UsiConnectType.None)
                 throw new ArgumentException("data.ConnectData");
 
             Name = data.Name;
@@ -355,7 +355,7 @@ namespace WhaleWatcher.Usi.Engine
         protected override void OnDisconnect(bool clearCallback)
         {
             // USIエンジンに終了を通知して、切断する。
-            if (State != UsiEngineState.Disconnect && State != UsiEngineState.Connected)
+            if (State != UsiEngineState.Initial && State != UsiEngineState.Connected)
             {
                 SendCommand("quit");
             }
@@ -791,7 +791,7 @@ namespace WhaleWatcher.Usi.Engine
             foreach (var option in OptionList)
             {
                 // ボタンタイプ以外のタイプのオプションだけ処理。
-                if (option.OptionType != UsiOptionType.Unknown && option.OptionType != UsiOptionType.Button)
+                if (option.OptionType != UsiOptionType.None && option.OptionType != UsiOptionType.Button)
                 {
                     // 保存された値を探す。
                     var saved = DefaultOptionList.FirstOrDefault(c => c.Name == option.DisplayName && c.OptionType == option.OptionType);

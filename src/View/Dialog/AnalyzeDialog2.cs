@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using Ragnarok;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 
 using WhaleWatcher.Usi;
 using WhaleWatcher.View.Controls;

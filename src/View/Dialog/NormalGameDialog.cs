@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Ragnarok;
 using Ragnarok.Forms;
 using Ragnarok.Forms.Bindings;
+using BindingsCollection = Ragnarok.Forms.Bindings.BindingsCollection;
 using Ragnarok.Forms.Input;
 using Ragnarok.ObjectModel;
 using Ragnarok.Shogi;
@@ -14,6 +15,7 @@ using Ragnarok.Utility;
 
 using WhaleLibrary;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using WhaleLibrary.View;
 using WhaleLibrary.View.Controls;
 using WhaleWatcher.ViewModel;

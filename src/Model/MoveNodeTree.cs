@@ -1,0 +1,375 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ragnarok;
+using Ragnarok.ObjectModel;
+using Ragnarok.Shogi;
+
+namespace WhaleWatcher.Model
+{
+    /// <summary>
+    /// 局面に指された手を通知します。
+    /// </summary>
+    public sealed class BoardChangedEventArgs : EventArgs
+    {
+        public BoardChangedEventArgs(Move move)
+        {
+            Move = move;
+        }
+
+        public Move Move { get; private set; }
+    }
+
+    /// <summary>
+    /// 棋譜を変化を含む手の木として保持します。
+    /// </summary>
+    /// <remarks>
+    /// NodeList is the line shown: the path from the root to the current node, followed by the
+    /// selected children after it. Board is the current node's position; ViewBoard is the
+    /// position on screen, a copy that auto-play and editing may change on their own.
+    /// </remarks>
+    public sealed class MoveNodeTree : NotifyObject
+    {
+        public MoveNodeTree()
+        {
+            CanMakeMoveByGui = true;
+            EditMode = EditMode.Normal;
+            ScoreEngineNameList = new List<string>();
+            ResetBoard(new Board());
+        }
+
+        /// <summary>
+        /// 局面が手以外の方法で変わった時に呼ばれます。
+        /// </summary>
+        public event EventHandler BoardChanged;
+
+        /// <summary>
+        /// 局面に手が指された時に呼ばれます。
+        /// </summary>
+        public event EventHandler<BoardChangedEventArgs> BoardPieceChanged;
+
+        /// <summary>
+        /// 表示局面が変わった時に呼ばれます。
+        /// </summary>
+        public event EventHandler ViewBoardChanged;
+
+        /// <summary>
+        /// 評価値グラフの更新が必要な時に呼ばれます。
+        /// </summary>
+        public event EventHandler GraphUpdated;
+
+        public MoveNode RootNode
+        {
+            get { return GetValue<MoveNode>(); }
+            private set { SetValue(value); }
+        }
+
+        public MoveNode CurrNode
+        {
+            get { return GetValue<MoveNode>(); }
+            private set { SetValue(value); }
+        }
+
+        [DependOnProperty("CurrNode")]
+        public Board Board
+        {
+            get { return CurrNode.Board; }
+        }
+
+        [DependOnProperty("CurrNode")]
+        public int MoveCount
+        {
+            get { return CurrNode.MoveCount; }
+        }
+
+        public Board ViewBoard
+        {
+            get { return GetValue<Board>(); }
+            set
+            {
+                SetValue(value);
+                ViewBoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            }
+        }
+
+        public List<MoveNode> NodeList
+        {
+            get { return GetValue<List<MoveNode>>(); }
+            private set { SetValue(value); }
+        }
+
+        [DependOnProperty("CurrNode")]
+        [DependOnProperty("NodeList")]
+        public int NodeListIndex
+        {
+            get { return NodeList.IndexOf(CurrNode); }
+        }
+
+        [DependOnProperty("NodeList")]
+        public int NodeListCount
+        {
+            get { return NodeList.Count; }
+        }
+
+        public EditMode EditMode
+        {
+            get { return GetValue<EditMode>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// GUIから手を進めたり戻したりできるかどうかを取得または設定します。
+        /// </summary>
+        public bool CanMakeMoveByGui
+        {
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// 評価値が対局者のもの(真)か、検討エンジンのもの(偽)かを取得または設定します。
+        /// </summary>
+        public bool ScoreIsForGame
+        {
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// 検討時の評価値の名前です。
+        /// </summary>
+        public List<string> ScoreEngineNameList
+        {
+            get { return GetValue<List<string>>(); }
+            set { SetValue(value); }
+        }
+
+        /// <summary>
+        /// 指定の局面から棋譜を始めます。
+        /// </summary>
+        public void ResetBoard(Board board)
+        {
+            if (board == null)
+                throw new ArgumentNullException("board");
+
+            var root = new MoveNode { Board = board.Clone() };
+            Reset(root);
+        }
+
+        /// <summary>
+        /// 読み込んだ棋譜に置き換えます。開始局面を表示します。
+        /// </summary>
+        public void LoadKifu(KifuObject kifu)
+        {
+            if (kifu == null)
+                throw new ArgumentNullException("kifu");
+
+            kifu.RootNode.Board = kifu.StartBoard.Clone();
+            Reset(kifu.RootNode);
+        }
+
+        private void Reset(MoveNode root)
+        {
+            using (LazyLock())
+            {
+                lock (SyncRoot)
+                {
+                    RootNode = root;
+                    CurrNode = root;
+                    UpdateNodeList();
+                }
+                ViewBoard = root.Board.Clone();
+            }
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 現局面に手を指します。指せなければnullを返します。
+        /// </summary>
+        public MoveNode DoMove(Move move, bool isMain = false, MoveExFlags flags = MoveExFlags.None)
+        {
+            if (move == null)
+                return null;
+
+            MoveNode node;
+            using (LazyLock())
+            {
+                lock (SyncRoot)
+                {
+                    var board = CurrNode.Board.Clone();
+                    if (!board.DoMove(move))
+                        return null;
+
+                    node = CurrNode.AddNextNode(new MoveNode(board, move, false), isMain, true);
+                    if (node == null)
+                        return null;
+
+                    CurrNode = node;
+                    UpdateNodeList();
+                }
+                ViewBoard = node.Board.Clone();
+            }
+            BoardPieceChanged.SafeRaiseEvent(this, new BoardChangedEventArgs(move));
+            return node;
+        }
+
+        /// <summary>
+        /// 表示する手数を変えます。範囲外の値は端に寄せます。
+        /// </summary>
+        public void SetNodeListIndex(int index, bool force = false)
+        {
+            using (LazyLock())
+            {
+                lock (SyncRoot)
+                {
+                    index = MathEx.Between(0, NodeList.Count - 1, index);
+                    var node = NodeList[index];
+                    if (node == CurrNode && !force)
+                        return;
+
+                    CurrNode = node;
+                }
+                ViewBoard = CurrNode.Board.Clone();
+            }
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        public void AddNodeListIndex(int delta, bool force = false)
+        {
+            SetNodeListIndex(NodeListIndex + delta, force);
+        }
+
+        /// <summary>
+        /// 木を直接変更した後に、表示する手順を作り直します。
+        /// </summary>
+        public void NodeUpdated()
+        {
+            lock (SyncRoot)
+            {
+                UpdateNodeList();
+            }
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 現局面より後の手をすべて消します。
+        /// </summary>
+        public void ClearNextNodes()
+        {
+            lock (SyncRoot)
+            {
+                CurrNode.NextNodes.Clear();
+                CurrNode.NextNodeIndex = -1;
+                UpdateNodeList();
+            }
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 表示中の手順以外の変化をすべて消します。
+        /// </summary>
+        public void ClearVariations()
+        {
+            lock (SyncRoot)
+            {
+                foreach (var node in NodeList)
+                {
+                    var next = node.NextNode;
+                    node.NextNodes.RemoveAll(c => c != next);
+                    node.NextNodeIndex = (next != null ? 0 : -1);
+                }
+                UpdateNodeList();
+            }
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 表示中の手順を本譜にします。
+        /// </summary>
+        public void SetSelectedAsMain()
+        {
+            lock (SyncRoot)
+            {
+                RootNode.UnsetMainSubTree();
+                NodeList.Last().SetMain(true);
+            }
+        }
+
+        /// <summary>
+        /// 現局面が投了などの特殊な手なら、それを消して一手前に戻ります。
+        /// </summary>
+        public void RemoveCurrentSpecialMove()
+        {
+            lock (SyncRoot)
+            {
+                var node = CurrNode;
+                if (node.Move == null || !node.Move.IsSpecialMove)
+                    return;
+
+                var parent = node.PrevNode;
+                parent.NextNodes.Remove(node);
+                parent.NextNodeIndex = parent.NextNodes.Any() ? 0 : -1;
+            }
+            SetNodeListIndex(NodeListIndex - 1, true);
+            NodeUpdated();
+        }
+
+        /// <summary>
+        /// 本譜に戻ります。手数は本譜の長さを越えません。
+        /// </summary>
+        public void ReturnToMain()
+        {
+            lock (SyncRoot)
+            {
+                var node = CurrNode;
+                while (node.PrevNode != null && !node.IsMain)
+                    node = node.PrevNode;
+
+                for (var n = RootNode; n.MainNextNode != null; n = n.MainNextNode)
+                    n.NextNodeIndex = n.MainNextNodeIndex;
+                CurrNode = node;
+                UpdateNodeList();
+            }
+            SetNodeListIndex(NodeListIndex, true);
+        }
+
+        public void SetViewBoard(Board board)
+        {
+            ViewBoard = board;
+        }
+
+        public void UpdateGraph()
+        {
+            GraphUpdated.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 棋譜を作ります。
+        /// </summary>
+        public KifuObject CreateKifuObject(string blackName, string whiteName)
+        {
+            var header = new Dictionary<KifuHeaderType, string>
+            {
+                { KifuHeaderType.BlackPlayerName, blackName },
+                { KifuHeaderType.WhitePlayerName, whiteName },
+            };
+            return new KifuObject(header, RootNode.Board.Clone(), RootNode);
+        }
+
+        private void UpdateNodeList()
+        {
+            var list = new List<MoveNode>();
+            for (var node = CurrNode; node != null; node = node.PrevNode)
+            {
+                var prev = node.PrevNode;
+                if (prev != null)
+                    prev.NextNodeIndex = prev.NextNodes.IndexOf(node);
+                list.Insert(0, node);
+            }
+            for (var node = CurrNode.NextNode; node != null; node = node.NextNode)
+                list.Add(node);
+
+            NodeList = list;
+        }
+    }
+}
