@@ -86,10 +86,13 @@ namespace WhaleWatcher.Effects
             private set { SetValue(value); }
         }
 
-        public BWType Teban
+        /// <summary>
+        /// 背景画像の番号です。
+        /// </summary>
+        public int BackgroundImageIndex
         {
-            get { return GetValue<BWType>(); }
-            private set { SetValue(value); }
+            get { return GetValue<int>(); }
+            set { SetValue(value); }
         }
 
         public bool InTheBackgroundEffectEnabledMode
@@ -111,7 +114,6 @@ namespace WhaleWatcher.Effects
 
         public void InitEffect(BWType turn)
         {
-            Teban = turn;
             EffectMoveCount = 0;
         }
 
