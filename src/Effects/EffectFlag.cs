@@ -15,6 +15,7 @@ namespace WhaleWatcher.Effects
 		Move = 512,
 		Castle = 1024,
 		AutoPlay = 2048,
+		Eye_Catch = 4096,
 		Default = PrevSquare | MovableSquare | Teban | Move | Castle | AutoPlay,
 	}
 }

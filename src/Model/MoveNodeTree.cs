@@ -170,17 +170,44 @@ namespace WhaleWatcher.Model
 
         private void Reset(MoveNode root)
         {
+            lock (SyncRoot)
+            {
+                RootNode = root;
+            }
+            MoveTo(root, null);
+        }
+
+        /// <summary>
+        /// 現局面をnodeにし、そこまでの手順を選びます。moveがあれば手が指されたことを通知します。
+        /// </summary>
+        private void MoveTo(MoveNode node, Move move)
+        {
             using (LazyLock())
             {
                 lock (SyncRoot)
                 {
-                    RootNode = root;
-                    CurrNode = root;
-                    UpdateNodeList();
+                    for (var n = node; n.PrevNode != null; n = n.PrevNode)
+                        n.PrevNode.NextNodeIndex = n.PrevNode.NextNodes.IndexOf(n);
+                    CurrNode = node;
+                    NodeList = CreateNodeList();
                 }
-                ViewBoard = root.Board.Clone();
+                ViewBoard = node.Board.Clone();
             }
-            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            if (move != null)
+                BoardPieceChanged.SafeRaiseEvent(this, new BoardChangedEventArgs(move));
+            else
+                BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The line shown: from the root along each node's selected child.
+        /// </summary>
+        private List<MoveNode> CreateNodeList()
+        {
+            var list = new List<MoveNode>();
+            for (var node = RootNode; node != null; node = node.NextNode)
+                list.Add(node);
+            return list;
         }
 
         /// <summary>
@@ -192,24 +219,17 @@ namespace WhaleWatcher.Model
                 return null;
 
             MoveNode node;
-            using (LazyLock())
+            lock (SyncRoot)
             {
-                lock (SyncRoot)
-                {
-                    var board = CurrNode.Board.Clone();
-                    if (!board.DoMove(move))
-                        return null;
+                var board = CurrNode.Board.Clone();
+                if (!board.DoMove(move))
+                    return null;
 
-                    node = CurrNode.AddNextNode(new MoveNode(board, move, false), isMain, true);
-                    if (node == null)
-                        return null;
-
-                    CurrNode = node;
-                    UpdateNodeList();
-                }
-                ViewBoard = node.Board.Clone();
+                node = CurrNode.AddNextNode(new MoveNode(board, move, false), isMain, true);
+                if (node == null)
+                    return null;
             }
-            BoardPieceChanged.SafeRaiseEvent(this, new BoardChangedEventArgs(move));
+            MoveTo(node, move);
             return node;
         }
 
@@ -218,20 +238,9 @@ namespace WhaleWatcher.Model
         /// </summary>
         public void SetNodeListIndex(int index, bool force = false)
         {
-            using (LazyLock())
-            {
-                lock (SyncRoot)
-                {
-                    index = MathEx.Between(0, NodeList.Count - 1, index);
-                    var node = NodeList[index];
-                    if (node == CurrNode && !force)
-                        return;
-
-                    CurrNode = node;
-                }
-                ViewBoard = CurrNode.Board.Clone();
-            }
-            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            var node = NodeList[MathEx.Between(0, NodeList.Count - 1, index)];
+            if (node != CurrNode || force)
+                MoveTo(node, null);
         }
 
         public void AddNodeListIndex(int delta, bool force = false)
@@ -244,11 +253,22 @@ namespace WhaleWatcher.Model
         /// </summary>
         public void NodeUpdated()
         {
+            UpdateNodeList();
+        }
+
+        /// <summary>
+        /// 選ばれている変化に従って表示する手順を作り直します。現局面がその手順になければ、
+        /// 同じ手数の局面に移ります。
+        /// </summary>
+        public void UpdateNodeList()
+        {
+            MoveNode node;
             lock (SyncRoot)
             {
-                UpdateNodeList();
+                var list = CreateNodeList();
+                node = list.Contains(CurrNode) ? CurrNode : list[Math.Min(CurrNode.MoveCount, list.Count - 1)];
             }
-            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            MoveTo(node, null);
         }
 
         /// <summary>
@@ -260,9 +280,8 @@ namespace WhaleWatcher.Model
             {
                 CurrNode.NextNodes.Clear();
                 CurrNode.NextNodeIndex = -1;
-                UpdateNodeList();
             }
-            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            MoveTo(CurrNode, null);
         }
 
         /// <summary>
@@ -278,9 +297,8 @@ namespace WhaleWatcher.Model
                     node.NextNodes.RemoveAll(c => c != next);
                     node.NextNodeIndex = (next != null ? 0 : -1);
                 }
-                UpdateNodeList();
             }
-            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            MoveTo(CurrNode, null);
         }
 
         /// <summary>
@@ -300,18 +318,18 @@ namespace WhaleWatcher.Model
         /// </summary>
         public void RemoveCurrentSpecialMove()
         {
+            MoveNode parent;
             lock (SyncRoot)
             {
                 var node = CurrNode;
                 if (node.Move == null || !node.Move.IsSpecialMove)
                     return;
 
-                var parent = node.PrevNode;
+                parent = node.PrevNode;
                 parent.NextNodes.Remove(node);
                 parent.NextNodeIndex = parent.NextNodes.Any() ? 0 : -1;
             }
-            SetNodeListIndex(NodeListIndex - 1, true);
-            NodeUpdated();
+            MoveTo(parent, null);
         }
 
         /// <summary>
@@ -319,18 +337,17 @@ namespace WhaleWatcher.Model
         /// </summary>
         public void ReturnToMain()
         {
+            MoveNode node;
             lock (SyncRoot)
             {
-                var node = CurrNode;
+                node = CurrNode;
                 while (node.PrevNode != null && !node.IsMain)
                     node = node.PrevNode;
 
                 for (var n = RootNode; n.MainNextNode != null; n = n.MainNextNode)
                     n.NextNodeIndex = n.MainNextNodeIndex;
-                CurrNode = node;
-                UpdateNodeList();
             }
-            SetNodeListIndex(NodeListIndex, true);
+            MoveTo(node, null);
         }
 
         public void SetViewBoard(Board board)
@@ -354,22 +371,6 @@ namespace WhaleWatcher.Model
                 { KifuHeaderType.WhitePlayerName, whiteName },
             };
             return new KifuObject(header, RootNode.Board.Clone(), RootNode);
-        }
-
-        private void UpdateNodeList()
-        {
-            var list = new List<MoveNode>();
-            for (var node = CurrNode; node != null; node = node.PrevNode)
-            {
-                var prev = node.PrevNode;
-                if (prev != null)
-                    prev.NextNodeIndex = prev.NextNodes.IndexOf(node);
-                list.Insert(0, node);
-            }
-            for (var node = CurrNode.NextNode; node != null; node = node.NextNode)
-                list.Add(node);
-
-            NodeList = list;
         }
     }
 }

@@ -14,6 +14,7 @@ using Ragnarok.Shogi;
 using WhaleLibrary;
 using WhaleLibrary.Command;
 using WhaleLibrary.Usi;
+using WhaleWatcher.Usi;
 using WhaleLibrary.View;
 using WhaleLibrary.View.Controls;
 using WhaleWatcher.AppModes;
@@ -69,7 +70,7 @@ namespace WhaleWatcher.View
 				this.multiPVUpDown.Enabled = false;
 			}
 			this.bindings.Add(this.nodesLabel, "Text", this.model.EngineList.FirstOrDefault<UsiEngine>(), "Nodes");
-			ViewUtil.LoadLocationAndSize(this, Global.Settings, this.bindings, "AS_AnalyzeFormOpened", "AS_AnalyzeFormLocation", "AS_AnalyzeFormSize");
+			ViewUtil.LoadLocationAndSize(this, this.bindings, "AS_AnalyzeFormOpened", "AS_AnalyzeFormLocation", "AS_AnalyzeFormSize");
 		}
 		
 		private void MultiPVUpdated()
@@ -167,7 +168,7 @@ namespace WhaleWatcher.View
 		private string EngineName(int index, UsiEngine engine)
 		{
 			if (this.singleMode) {
-				return AppAnalyzeModeBase.IndexToRank(index);
+				return WhaleLibrary.Model.ThinkTextUtil.IndexToRank(index);
 			}
 			if (engine == null) {
 				return "エンジン";

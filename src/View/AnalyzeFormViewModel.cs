@@ -79,7 +79,7 @@ namespace WhaleWatcher.View
         public bool VisibleNodesColumn { get => Get(ThinkColumnType.Nodes); set => Set(ThinkColumnType.Nodes, value); }
 
         [DependOnProperty(typeof(Settings), nameof(Settings.AS_AnalyzeVisibleColumns))]
-        public bool VisibleNpsColumn { get => Get(ThinkColumnType.Nps); set => Set(ThinkColumnType.NPS, value); }
+        public bool VisibleNpsColumn { get => Get(ThinkColumnType.Nps); set => Set(ThinkColumnType.Nps, value); }
 
         [DependOnProperty(typeof(Settings), nameof(Settings.AS_AnalyzeVisibleColumns))]
         public bool VisibleCurrMoveColumn { get => Get(ThinkColumnType.CurrMove); set => Set(ThinkColumnType.CurrMove, value); }
