@@ -44,14 +44,10 @@ namespace Ragnarok.Forms.Shogi
             MaxMoveCount = maxMoveCount;
         }
 
-        /// <summary>A finite list is copied and MaxMoveCount becomes its length; any other sequence is read lazily.</summary>
+        /// <summary>A list is copied (MaxMoveCount = its length); other sequences are read lazily.</summary>
         public AutoPlay(Board board, bool isCloneBoard, IEnumerable<Move> moveList)
             : this(board, isCloneBoard)
         {
-            if (moveList == null)
-            {
-                throw new ArgumentNullException("moveList");
-            }
             var collection = moveList as ICollection<Move>;
             this.moveList = collection != null ? new List<Move>(collection) : moveList;
             MaxMoveCount = collection != null ? collection.Count : -1;
@@ -59,15 +55,9 @@ namespace Ragnarok.Forms.Shogi
 
         private AutoPlay(Board board, bool isCloneBoard)
         {
-            if (board == null)
-            {
-                throw new ArgumentNullException("board");
-            }
             Board = isCloneBoard ? board.Clone() : board;
             IsCloneBoard = isCloneBoard;
             Interval = TimeSpan.FromSeconds(1.0);
-            BeginningInterval = TimeSpan.Zero;
-            EndingInterval = TimeSpan.Zero;
             UpdateEnumeratorFactory = DefaultUpdateEnumerator;
         }
 
@@ -94,11 +84,11 @@ namespace Ragnarok.Forms.Shogi
             {
                 return false;
             }
-            if (this.moveList == null)
+            if (moveList == null)
             {
-                return this.type == AutoPlayType.Undo ? Board.CanUndo : this.type == AutoPlayType.Redo && Board.CanRedo;
+                return type == AutoPlayType.Undo ? Board.CanUndo : type == AutoPlayType.Redo && Board.CanRedo;
             }
-            var list = this.moveList as List<Move>;
+            var list = moveList as List<Move>;
             if (list == null)
             {
                 return true;
@@ -107,22 +97,22 @@ namespace Ragnarok.Forms.Shogi
             return list.Any() && list.All(m => m != null && board.DoMove(m.Clone()));
         }
 
-        /// <summary>Advances the clock and steps the play once; false when it has ended (Stopped was raised).</summary>
+        /// <summary>Advances the clock and steps once; false when ended (Stopped raised).</summary>
         public bool Update(TimeSpan elapsed)
         {
-            if (this.stopped)
+            if (stopped)
             {
                 return false;
             }
-            this.position += elapsed;
+            position += elapsed;
             bool more;
             try
             {
-                if (this.enumerator == null)
+                if (enumerator == null)
                 {
-                    this.enumerator = (UpdateEnumeratorFactory ?? DefaultUpdateEnumerator)().GetEnumerator();
+                    enumerator = (UpdateEnumeratorFactory ?? DefaultUpdateEnumerator)().GetEnumerator();
                 }
-                more = this.enumerator.MoveNext();
+                more = enumerator.MoveNext();
             }
             catch (Exception ex)
             {
@@ -133,16 +123,16 @@ namespace Ragnarok.Forms.Shogi
             {
                 Stop();
             }
-            return more && !this.stopped;
+            return more && !stopped;
         }
 
         public void Stop()
         {
-            if (this.stopped)
+            if (stopped)
             {
                 return;
             }
-            this.stopped = true;
+            stopped = true;
             Stopped?.Invoke(this, EventArgs.Empty);
         }
 
@@ -159,8 +149,8 @@ namespace Ragnarok.Forms.Shogi
         /// <summary>Yields until the given time has passed on this play's clock.</summary>
         protected IEnumerable<bool> WaitExecutor(TimeSpan interval)
         {
-            var end = this.position + interval;
-            while (this.position < end)
+            var end = position + interval;
+            while (position < end)
             {
                 yield return true;
             }
@@ -169,12 +159,12 @@ namespace Ragnarok.Forms.Shogi
         /// <summary>Does the moves one at a time, Interval apart; stops at a move that does not fit.</summary>
         protected IEnumerable<bool> DoMoveExecutor()
         {
-            var moves = this.moveList != null ? this.moveList.GetEnumerator() : null;
+            var moves = moveList != null ? moveList.GetEnumerator() : null;
             int played = 0;
             while (MaxMoveCount < 0 || played < MaxMoveCount)
             {
                 var next = moves != null && moves.MoveNext() ? moves.Current : null;
-                if (moves != null ? next == null : !(this.type == AutoPlayType.Undo ? Board.CanUndo : this.type == AutoPlayType.Redo && Board.CanRedo))
+                if (moves != null ? next == null : !(type == AutoPlayType.Undo ? Board.CanUndo : type == AutoPlayType.Redo && Board.CanRedo))
                 {
                     break;
                 }
@@ -183,7 +173,7 @@ namespace Ragnarok.Forms.Shogi
                     foreach (var value in WaitExecutor(Interval))
                         yield return value;
                 }
-                var done = next != null ? Board.DoMove(next.Clone()) : (this.type == AutoPlayType.Undo ? Board.Undo() : Board.Redo()) != null;
+                var done = next != null ? Board.DoMove(next.Clone()) : (type == AutoPlayType.Undo ? Board.Undo() : Board.Redo()) != null;
                 if (!done)
                 {
                     break;

@@ -14,6 +14,8 @@ namespace Ragnarok.Forms.Shogi.View
     /// </summary>
     public class GLElement
     {
+        private static FontFamily family;
+
         public GLElement()
         {
             BaseScale = new Point3d(1, 1, 1);
@@ -37,6 +39,25 @@ namespace Ragnarok.Forms.Shogi.View
             {
                 float w = (float)(BaseScale.X * Scale.X), h = (float)(BaseScale.Y * Scale.Y);
                 return new RectangleF((float)Coord.X - w / 2, (float)Coord.Y - h / 2, w, h);
+            }
+        }
+
+        /// <summary>A font of a pixel size, in a family with Japanese glyphs where one is installed.</summary>
+        protected static Font CreateFont(float size, FontStyle style = FontStyle.Regular)
+        {
+            family = family ?? FontFamily.Families.FirstOrDefault(f => new[] { "Noto Sans CJK JP", "Yu Gothic", "Meiryo", "MS Gothic" }.Contains(f.Name))
+                ?? FontFamily.GenericSansSerif;
+            return new Font(family, size, style, GraphicsUnit.Pixel);
+        }
+
+        protected static void Fill(Graphics g, Color color, RectangleF r)
+        {
+            if (color.A > 0)
+            {
+                using (var brush = new SolidBrush(color))
+                {
+                    g.FillRectangle(brush, r);
+                }
             }
         }
 
@@ -70,13 +91,7 @@ namespace Ragnarok.Forms.Shogi.View
 
         public override void Render(Graphics g, float sx, float sy)
         {
-            if (FillColor.A > 0)
-            {
-                using (var brush = new SolidBrush(FillColor))
-                {
-                    g.FillRectangle(brush, -1, -1, 10000, 10000);
-                }
-            }
+            Fill(g, FillColor, new RectangleF(-1, -1, 10000, 10000));
         }
     }
 
@@ -89,7 +104,6 @@ namespace Ragnarok.Forms.Shogi.View
         public GLContainer()
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
-            DoubleBuffered = true;
             GLElements = new List<GLElement>();
             ScreenWidth = 640;
             ScreenHeight = 360;
@@ -160,10 +174,6 @@ namespace Ragnarok.Forms.Shogi.View
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (ClientSize.Width <= 0 || ClientSize.Height <= 0)
-            {
-                return;
-            }
             var point = new PointF(e.X * (float)ScreenWidth / ClientSize.Width, e.Y * (float)ScreenHeight / ClientSize.Height);
             foreach (var element in GLElements.Where(c => c.IsVisible).OrderBy(c => c.BaseZOrder).Reverse().ToList())
             {

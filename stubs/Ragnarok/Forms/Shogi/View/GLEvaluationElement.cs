@@ -20,7 +20,7 @@ namespace Ragnarok.Forms.Shogi.View
     public class GLEvaluationElement : GLElement
     {
         private readonly Dictionary<string, Type> internalTypes = new Dictionary<string, Type>();
-        private static Font valueFont, textFont;
+        private static readonly Font valueFont = CreateFont(22, FontStyle.Bold), textFont = CreateFont(13);
 
         public GLEvaluationElement()
         {
@@ -36,7 +36,7 @@ namespace Ragnarok.Forms.Shogi.View
         public List<ImageSetInfo> ImageSetList { get; set; }
         public ImageSetInfo SelectedImageSet { get; set; }
 
-        /// <summary>Registers an element type for image sets of that internal type (kept only).</summary>
+        /// <summary>An element type for image sets of that internal type (kept only).</summary>
         public void AddInternalType(string name, Type type)
         {
             this.internalTypes[name] = type;
@@ -56,37 +56,26 @@ namespace Ragnarok.Forms.Shogi.View
                     return (Score.IsMateWin ? "+詰" : "-詰") + Math.Abs(Score.Mate) + "手";
                 }
                 var value = ValueMode == EvaluationValueMode.User ? UserValue : Score.Value;
-                var max = (int)Math.Min(int.MaxValue, Math.Abs(MaxValue));
-                return Math.Max(-max, Math.Min(max, value)).ToString("+0;-0;0");
+                return Math.Max(-MaxValue, Math.Min(MaxValue, value)).ToString("+0;-0;0");
             }
         }
 
         public override void Render(Graphics g, float sx, float sy)
         {
-            if (valueFont == null)
-            {
-                valueFont = new Font(FontFamily.GenericSansSerif, 22, FontStyle.Bold, GraphicsUnit.Pixel);
-                textFont = new Font(FontFamily.GenericSansSerif, 13, GraphicsUnit.Pixel);
-            }
             var r = Bounds;
-            using (var fill = new SolidBrush(Color.FromArgb((int)(150 * Math.Max(0, Math.Min(1, Opacity))), 0, 0, 40)))
-            {
-                g.FillRectangle(fill, r);
-            }
+            Fill(g, Color.FromArgb((int)(150 * Math.Max(0, Math.Min(1, Opacity))), 0, 0, 40), r);
             using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
             {
                 var name = ValueMode == EvaluationValueMode.Score && Score != null && !string.IsNullOrEmpty(Score.Name) ? " (" + Score.Name + ")" : "";
-                g.DrawString("評価値" + name, textFont, Brushes.White, new RectangleF(r.X, r.Y, r.Width, r.Height / 3), format);
-                g.DrawString(ValueText, valueFont, Brushes.White, new RectangleF(r.X, r.Y + r.Height / 3, r.Width, r.Height / 3), format);
-                if (SelectedImageSet != null)
+                var lines = new[] { "評価値" + name, ValueText, SelectedImageSet == null ? "" : SelectedImageSet.Name ?? SelectedImageSet.Id };
+                for (int i = 0; i < 3; i++)
                 {
-                    g.DrawString(SelectedImageSet.Name ?? SelectedImageSet.Id, textFont, Brushes.LightGray,
-                                 new RectangleF(r.X, r.Y + r.Height * 2 / 3, r.Width, r.Height / 3), format);
+                    g.DrawString(lines[i], i == 1 ? valueFont : textFont, Brushes.White, new RectangleF(r.X, r.Y + r.Height * i / 3, r.Width, r.Height / 3), format);
                 }
             }
         }
 
-        /// <summary>Opens the settings dialog of the element given as the parameter.</summary>
+        /// <summary>Parameter: the element.</summary>
         public static readonly ICommand OpenEvaluationSettingDialog = new RelayCommand(
             (_, e) => ShowSettingDialog(e.Parameter as GLEvaluationElement),
             (_, e) => e.CanExecute = e.Parameter is GLEvaluationElement);
@@ -98,7 +87,7 @@ namespace Ragnarok.Forms.Shogi.View
                 return;
             }
             using (var form = new Form { Text = "評価値画像の設定", FormBorderStyle = FormBorderStyle.FixedDialog, MinimizeBox = false, MaximizeBox = false,
-                                         ShowInTaskbar = false, StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(300, 150) })
+                                         ShowInTaskbar = false, StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(300, 118) })
             {
                 var sets = (element.ImageSetList ?? new List<ImageSetInfo>()).ToList();
                 var imageCombo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Bounds = new Rectangle(100, 12, 185, 24) };
@@ -108,14 +97,12 @@ namespace Ragnarok.Forms.Shogi.View
                 var modeCombo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Bounds = new Rectangle(100, 44, 185, 24) };
                 modeCombo.Items.AddRange(new object[] { "評価値", "ユーザー値" });
                 modeCombo.SelectedIndex = (int)element.ValueMode;
-                var userValue = new NumericUpDown { Bounds = new Rectangle(100, 76, 185, 24), Minimum = -99999, Maximum = 99999, Value = Math.Max(-99999, Math.Min(99999, element.UserValue)) };
-                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(124, 112, 75, 26) };
-                var cancel = new Button { Text = "キャンセル", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(210, 112, 75, 26) };
+                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(124, 80, 75, 26) };
+                var cancel = new Button { Text = "キャンセル", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(210, 80, 75, 26) };
                 form.Controls.AddRange(new System.Windows.Forms.Control[]
                 {
                     new Label { Text = "画像セット", Bounds = new Rectangle(12, 15, 85, 20) }, imageCombo,
-                    new Label { Text = "表示する値", Bounds = new Rectangle(12, 47, 85, 20) }, modeCombo,
-                    new Label { Text = "ユーザー値", Bounds = new Rectangle(12, 79, 85, 20) }, userValue, ok, cancel,
+                    new Label { Text = "表示する値", Bounds = new Rectangle(12, 47, 85, 20) }, modeCombo, ok, cancel,
                 });
                 form.AcceptButton = ok;
                 form.CancelButton = cancel;
@@ -123,7 +110,6 @@ namespace Ragnarok.Forms.Shogi.View
                 {
                     element.SelectedImageSet = imageCombo.SelectedIndex > 0 ? sets[imageCombo.SelectedIndex - 1] : null;
                     element.ValueMode = (EvaluationValueMode)modeCombo.SelectedIndex;
-                    element.UserValue = (int)userValue.Value;
                 }
             }
         }

@@ -36,8 +36,7 @@ namespace Ragnarok.Forms.Shogi.View
             { PieceType.Hisya, PieceType.Kaku, PieceType.Kin, PieceType.Gin, PieceType.Kei, PieceType.Kyo, PieceType.Hu };
         private static readonly PieceType[] BoxTypes = new[] { PieceType.Gyoku }.Concat(HandTypes).ToArray();
         private static readonly RectangleF BoxBounds = new RectangleF(10, 232, HandWidth, 112);
-        private static Bitmap defaultPieceBitmap, defaultBoardBitmap, defaultPieceBoxBitmap;
-        private static Font pieceFont, textFont;
+        private static readonly Font pieceFont = CreateFont(24), textFont = CreateFont(14);
 
         private Board board;
         private Pick pick;
@@ -54,13 +53,13 @@ namespace Ragnarok.Forms.Shogi.View
 
         public GLShogiElement()
         {
-            this.board = new Board();
+            board = new Board();
             ViewSide = BWType.Black;
             MoveArrowList = new List<MoveArrowInfo>();
             BoardOpacity = 1.0;
         }
 
-        /// <summary>The program's board view-model (kept; the stand-in does not need it).</summary>
+        /// <summary>The program's board view-model (kept only).</summary>
         public GLShogiElement(object model)
             : this()
         {
@@ -72,8 +71,12 @@ namespace Ragnarok.Forms.Shogi.View
         /// <summary>The board drawn each frame; moves and edits change it in place.</summary>
         public Board Board
         {
-            get { return this.board; }
-            set { this.board = value; this.pick = null; }
+            get { return board; }
+            set
+            {
+                board = value;
+                pick = null;
+            }
         }
 
         public BWType ViewSide { get; set; }
@@ -92,36 +95,24 @@ namespace Ragnarok.Forms.Shogi.View
         /// <summary>Alpha of the board's plain fill.</summary>
         public double BoardOpacity { get; set; }
 
-        public static Bitmap DefaultPieceBitmap
-        {
-            get { return defaultPieceBitmap ?? (defaultPieceBitmap = PlainBitmap(Color.FromArgb(250, 230, 170))); }
-        }
-
-        public static Bitmap DefaultBoardBitmap
-        {
-            get { return defaultBoardBitmap ?? (defaultBoardBitmap = PlainBitmap(Color.FromArgb(225, 185, 110))); }
-        }
-
-        public static Bitmap DefaultPieceBoxBitmap
-        {
-            get { return defaultPieceBoxBitmap ?? (defaultPieceBoxBitmap = PlainBitmap(Color.FromArgb(160, 110, 60))); }
-        }
+        public static Bitmap DefaultPieceBitmap { get; } = PlainBitmap(Color.FromArgb(250, 230, 170));
+        public static Bitmap DefaultBoardBitmap { get; } = PlainBitmap(Color.FromArgb(225, 185, 110));
+        public static Bitmap DefaultPieceBoxBitmap { get; } = PlainBitmap(Color.FromArgb(160, 110, 60));
 
         /// <summary>A piece is picked up and waits for its target.</summary>
         public bool InManipulating
         {
-            get { return this.pick != null; }
+            get { return pick != null; }
         }
 
         public AutoPlayState AutoPlayState
         {
-            get { return this.autoPlay != null ? AutoPlayState.Playing : AutoPlayState.None; }
+            get { return autoPlay != null ? AutoPlayState.Playing : AutoPlayState.None; }
         }
 
         public event EventHandler<MoveEventArgs> MoveDone;
         public event EventHandler BoardEdited;
 
-        #region geometry (logical coordinates)
         public RectangleF BoardSquareBounds
         {
             get { return new RectangleF(BoardLeft, BoardTop, Cell * 9, Cell * 9); }
@@ -169,35 +160,23 @@ namespace Ragnarok.Forms.Shogi.View
         {
             return new RectangleF(BoxBounds.X + (index % 2) * HandWidth / 2, BoxBounds.Y + (index / 2) * 28, HandWidth / 2, 28);
         }
-        #endregion
 
-        #region drawing
         public override void Render(Graphics g, float sx, float sy)
         {
-            if (this.board == null)
+            if (board == null)
             {
                 return;
             }
-            if (pieceFont == null)
-            {
-                var family = FontFamily.Families.FirstOrDefault(f => new[] { "Noto Sans CJK JP", "Yu Gothic", "Meiryo", "MS Gothic" }.Contains(f.Name))
-                    ?? FontFamily.GenericSansSerif;
-                pieceFont = new Font(family, 24, GraphicsUnit.Pixel);
-                textFont = new Font(family, 14, GraphicsUnit.Pixel);
-            }
             var bounds = BoardSquareBounds;
-            using (var fill = new SolidBrush(Color.FromArgb((int)(255 * Math.Max(0, Math.Min(1, BoardOpacity))), 225, 185, 110)))
-            {
-                g.FillRectangle(fill, bounds);
-            }
-            var last = this.board.LastMove;
+            Fill(g, Color.FromArgb((int)(255 * Math.Max(0, Math.Min(1, BoardOpacity))), 225, 185, 110), bounds);
+            var last = board.LastMove;
             if (last != null && !last.IsSpecialMove && last.DstSquare != null)
             {
-                FillCell(g, SquareToPoint(last.DstSquare), Color.FromArgb(110, 255, 160, 60));
+                Fill(g, Color.FromArgb(110, 255, 160, 60), CellRect(last.DstSquare));
             }
-            if (this.pick != null && this.pick.Square != null)
+            if (pick != null && pick.Square != null)
             {
-                FillCell(g, SquareToPoint(this.pick.Square), Color.FromArgb(160, 255, 255, 0));
+                Fill(g, Color.Yellow, CellRect(pick.Square));
             }
             for (int i = 0; i <= 9; i++)
             {
@@ -214,7 +193,7 @@ namespace Ragnarok.Forms.Shogi.View
             {
                 for (int rank = 1; rank <= 9; rank++)
                 {
-                    var piece = this.board[file, rank];
+                    var piece = board[file, rank];
                     if (piece != null)
                     {
                         DrawText(g, PieceName(piece.PieceType, piece.IsPromoted), pieceFont, piece.IsPromoted ? Brushes.DarkRed : Brushes.Black,
@@ -230,12 +209,9 @@ namespace Ragnarok.Forms.Shogi.View
                 g.DrawRectangle(Pens.White, BoxBounds.X, BoxBounds.Y, BoxBounds.Width, BoxBounds.Height);
                 for (int i = 0; i < BoxTypes.Length; i++)
                 {
-                    int count = this.board.GetPieceBoxCount(BoxTypes[i]);
+                    int count = board.GetPieceBoxCount(BoxTypes[i]);
                     var slot = BoxSlot(i);
-                    if (this.pick != null && this.pick.FromBox && this.pick.Type == BoxTypes[i])
-                    {
-                        g.FillRectangle(Brushes.Yellow, slot);
-                    }
+                    Fill(g, Same(pick, new Pick { FromBox = true, Type = BoxTypes[i] }) ? Color.Yellow : Color.Empty, slot);
                     if (count > 0)
                     {
                         DrawText(g, PieceName(BoxTypes[i], false) + "×" + count, textFont, Brushes.White, new PointF(slot.X + slot.Width / 2, slot.Y + slot.Height / 2), false);
@@ -264,24 +240,18 @@ namespace Ragnarok.Forms.Shogi.View
             string name = side == BWType.Black ? "▲" + (string.IsNullOrEmpty(BlackPlayerName) ? "先手" : BlackPlayerName)
                                                : "△" + (string.IsNullOrEmpty(WhitePlayerName) ? "後手" : WhitePlayerName);
             float y = bottom ? r.Bottom + 2 : 4;
-            g.DrawString(name, textFont, this.board.Turn == side ? Brushes.Gold : Brushes.White, r.X, y);
+            g.DrawString(name, textFont, board.Turn == side ? Brushes.Gold : Brushes.White, r.X, y);
             if (IsTimeVisible)
             {
                 var t = side == BWType.Black ? BlackTime : WhiteTime;
                 g.DrawString(string.Format("{0:00}:{1:00}", (int)t.TotalMinutes, t.Seconds), textFont, Brushes.White, r.X, y + 18);
             }
-            using (var fill = new SolidBrush(Color.FromArgb(90, 0, 0, 0)))
-            {
-                g.FillRectangle(fill, r);
-            }
+            Fill(g, Color.FromArgb(90, 0, 0, 0), r);
             foreach (var type in HandTypes)
             {
-                int count = this.board.GetHand(type, side);
+                int count = board.GetHand(type, side);
                 var p = HandPieceToPoint(type, side);
-                if (this.pick != null && this.pick.Square == null && !this.pick.FromBox && this.pick.Side == side && this.pick.Type == type)
-                {
-                    g.FillRectangle(Brushes.Yellow, r.X, p.Y - HandRow / 2, r.Width, HandRow);
-                }
+                Fill(g, Same(pick, new Pick { Side = side, Type = type }) ? Color.Yellow : Color.Empty, new RectangleF(r.X, p.Y - HandRow / 2, r.Width, HandRow));
                 if (count > 0)
                 {
                     DrawText(g, PieceName(type, false) + " ×" + count, textFont, Brushes.White, new PointF(p.X + 20, p.Y), false);
@@ -289,12 +259,15 @@ namespace Ragnarok.Forms.Shogi.View
             }
         }
 
-        private static void FillCell(Graphics g, PointF center, Color color)
+        private RectangleF CellRect(Square square)
         {
-            using (var brush = new SolidBrush(color))
-            {
-                g.FillRectangle(brush, center.X - Cell / 2, center.Y - Cell / 2, Cell, Cell);
-            }
+            var p = SquareToPoint(square);
+            return new RectangleF(p.X - Cell / 2, p.Y - Cell / 2, Cell, Cell);
+        }
+
+        private static bool Same(Pick a, Pick b)
+        {
+            return a != null && a.Square == b.Square && a.FromBox == b.FromBox && a.Side == b.Side && a.Type == b.Type;
         }
 
         /// <summary>Text centred on a point, turned 180° when upsideDown.</summary>
@@ -327,30 +300,28 @@ namespace Ragnarok.Forms.Shogi.View
             }
             return bitmap;
         }
-        #endregion
 
-        #region input
         /// <summary>Cancels a pick.</summary>
         public void EndMove()
         {
-            this.pick = null;
+            pick = null;
         }
 
         public override bool OnMouseDown(PointF point, MouseButtons button)
         {
-            if (this.board == null || EditMode == ShogiEditMode.NoEdit || this.autoPlay != null)
+            if (board == null || EditMode == ShogiEditMode.NoEdit || autoPlay != null)
             {
                 return false;
             }
             var square = PointToSquare(point);
             if (button == MouseButtons.Right)
             {
-                this.pick = null;
-                var piece = square != null ? this.board[square] : null;
+                pick = null;
+                var piece = square != null ? board[square] : null;
                 if (EditMode == ShogiEditMode.Editing && piece != null)
                 {
-                    this.board[square] = piece.Piece.CanPromote ? new BoardPiece(piece.PieceType, true, piece.BWType)
-                                                                : new BoardPiece(piece.PieceType, false, piece.BWType.Flip());
+                    board[square] = piece.Piece.CanPromote ? new BoardPiece(piece.PieceType, true, piece.BWType)
+                                                           : new BoardPiece(piece.PieceType, false, piece.BWType.Flip());
                     BoardEdited?.Invoke(this, EventArgs.Empty);
                 }
                 return true;
@@ -360,13 +331,13 @@ namespace Ragnarok.Forms.Shogi.View
                 return false;
             }
             var target = HitTest(point, square);
-            var from = this.pick;
-            this.pick = null;
+            var from = pick;
+            pick = null;
             if (from == null)
             {
                 TryPick(target);
             }
-            else if (target == null || (target.Square == from.Square && target.FromBox == from.FromBox && target.Side == from.Side && target.Type == from.Type))
+            else if (target == null || Same(from, target))
             {
                 // a click that does not fit, or on the picked piece again: the pick is cancelled
             }
@@ -374,7 +345,7 @@ namespace Ragnarok.Forms.Shogi.View
             {
                 EditDrop(from, target);
             }
-            else if (target.Square == null || (this.board[target.Square] != null && this.board[target.Square].BWType == this.board.Turn))
+            else if (target.Square == null || (board[target.Square] != null && board[target.Square].BWType == board.Turn))
             {
                 TryPick(target);
             }
@@ -385,7 +356,7 @@ namespace Ragnarok.Forms.Shogi.View
             return true;
         }
 
-        /// <summary>What lies under a point: a square, a hand row (Type None off the rows), the piece box while editing.</summary>
+        /// <summary>What lies under a point: a square, a hand row, a piece box slot (while editing).</summary>
         private Pick HitTest(PointF p, Square square)
         {
             if (square != null)
@@ -417,34 +388,34 @@ namespace Ragnarok.Forms.Shogi.View
             }
             if (target.Square != null)
             {
-                var piece = this.board[target.Square];
-                if (piece != null && (editing || piece.BWType == this.board.Turn))
+                var piece = board[target.Square];
+                if (piece != null && (editing || piece.BWType == board.Turn))
                 {
-                    this.pick = target;
+                    pick = target;
                 }
             }
-            else if (target.FromBox ? this.board.GetPieceBoxCount(target.Type) > 0
-                                    : this.board.GetHand(target.Type, target.Side) > 0 && (editing || target.Side == this.board.Turn))
+            else if (target.FromBox ? board.GetPieceBoxCount(target.Type) > 0
+                                    : board.GetHand(target.Type, target.Side) > 0 && (editing || target.Side == board.Turn))
             {
-                this.pick = target;
+                pick = target;
             }
         }
 
-        /// <summary>Normal mode: a legal move (asking about promotion when both are legal), then MoveDone.</summary>
+        /// <summary>Normal mode: a legal move (asking about promotion), then MoveDone.</summary>
         private void MoveTo(Pick from, Square dst)
         {
-            var turn = this.board.Turn;
+            var turn = board.Turn;
             Move move = null;
             if (from.Square != null)
             {
-                var piece = this.board[from.Square];
+                var piece = board[from.Square];
                 if (piece == null)
                 {
                     return;
                 }
                 var plain = Move.CreateMove(turn, from.Square, dst, piece.Piece, false);
                 var promote = piece.Piece.CanPromote ? Move.CreateMove(turn, from.Square, dst, piece.Piece, true) : null;
-                bool canPlain = this.board.CanMove(plain), canPromote = promote != null && this.board.CanMove(promote);
+                bool canPlain = board.CanMove(plain), canPromote = promote != null && board.CanMove(promote);
                 if (canPlain && canPromote)
                 {
                     move = MessageBox.Show("成りますか？", "成り", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes ? promote : plain;
@@ -457,18 +428,18 @@ namespace Ragnarok.Forms.Shogi.View
             else if (!from.FromBox)
             {
                 move = Move.CreateDrop(turn, dst, from.Type);
-                move = this.board.CanMove(move) ? move : null;
+                move = board.CanMove(move) ? move : null;
             }
-            if (move != null && this.board.DoMove(move))
+            if (move != null && board.DoMove(move))
             {
                 MoveDone?.Invoke(this, new MoveEventArgs(move));
             }
         }
 
-        /// <summary>Editing: the picked piece to a square, to a hand (unpromoted) or to the piece box.</summary>
+        /// <summary>Editing: the piece to a square, a hand (unpromoted) or the piece box.</summary>
         private void EditDrop(Pick from, Pick target)
         {
-            var source = from.Square != null ? this.board[from.Square] : new BoardPiece(from.Type, false, from.FromBox ? BottomSide : from.Side);
+            var source = from.Square != null ? board[from.Square] : new BoardPiece(from.Type, false, from.FromBox ? BottomSide : from.Side);
             if (source == null || (target.Square != null && target.Square == from.Square) ||
                 (target.FromBox && from.FromBox) ||
                 (target.Square == null && !target.FromBox && (source.PieceType == PieceType.Gyoku || (from.Square == null && !from.FromBox && from.Side == target.Side))))
@@ -477,41 +448,39 @@ namespace Ragnarok.Forms.Shogi.View
             }
             if (from.Square != null)
             {
-                this.board[from.Square] = null;
+                board[from.Square] = null;
             }
             else if (!from.FromBox)
             {
-                this.board.SetHand(from.Type, from.Side, this.board.GetHand(from.Type, from.Side) - 1);
+                board.SetHand(from.Type, from.Side, board.GetHand(from.Type, from.Side) - 1);
             }
             if (target.Square != null)
             {
-                this.board[target.Square] = source;
+                board[target.Square] = source;
             }
             else if (!target.FromBox)
             {
-                this.board.SetHand(source.PieceType, target.Side, this.board.GetHand(source.PieceType, target.Side) + 1);
+                board.SetHand(source.PieceType, target.Side, board.GetHand(source.PieceType, target.Side) + 1);
             }
             BoardEdited?.Invoke(this, EventArgs.Empty);
         }
-        #endregion
 
-        #region auto-play
-        /// <summary>Runs an auto-play (stopping a running one first); DoEnterFrame steps it.</summary>
-        public void StartAutoPlay(AutoPlay autoPlay)
+        /// <summary>Stops a running auto-play and runs this one; DoEnterFrame steps it.</summary>
+        public void StartAutoPlay(AutoPlay play)
         {
-            if (autoPlay == null)
+            if (play == null)
             {
                 return;
             }
             StopAutoPlay();
-            this.pick = null;
-            this.autoPlay = autoPlay;
+            pick = null;
+            autoPlay = play;
         }
 
         public void StopAutoPlay()
         {
-            var current = this.autoPlay;
-            this.autoPlay = null;
+            var current = autoPlay;
+            autoPlay = null;
             if (current != null)
             {
                 current.Stop();
@@ -520,14 +489,13 @@ namespace Ragnarok.Forms.Shogi.View
 
         public override void DoEnterFrame(TimeSpan elapsedTime)
         {
-            var current = this.autoPlay;
+            var current = autoPlay;
             // Stopped handlers may start the next auto-play; that one is kept.
-            if (current != null && !current.Update(elapsedTime) && this.autoPlay == current)
+            if (current != null && !current.Update(elapsedTime) && autoPlay == current)
             {
-                this.autoPlay = null;
+                autoPlay = null;
             }
         }
-        #endregion
     }
 
     /// <summary>Undo and redo on a GLShogiElement's board (the command parameter).</summary>
