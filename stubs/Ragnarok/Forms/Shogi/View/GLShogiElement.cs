@@ -224,7 +224,7 @@ namespace Ragnarok.Forms.Shogi.View
                 var from = move.IsDrop ? HandPieceToPoint(move.DropPieceType, move.BWType) : move.SrcSquare != null ? SquareToPoint(move.SrcSquare) : (PointF?)null;
                 if (from != null)
                 {
-                    using (var pen = new Pen(Color.FromArgb(190, arrow.Color), 4) { EndCap = LineCap.ArrowAnchor })
+                    using (var pen = new Pen(Color.FromArgb(190, arrow.Color), 4) { CustomEndCap = new AdjustableArrowCap(3, 3) })
                     {
                         g.DrawLine(pen, from.Value, SquareToPoint(move.DstSquare));
                     }
