@@ -262,7 +262,7 @@ namespace Ragnarok.Shogi
             public void AddMove(Move move, string text)
             {
                 var current = Current;
-                if (move == null || !(current.DoMove(move) || current.DoMove(move, MoveFlags.ForceNotCheckLegal)))
+                if (move == null || !current.DoMove(move))
                 {
                     throw Error("指し手'" + text + "'を指すことができません。");
                 }
