@@ -35,7 +35,7 @@ namespace Ragnarok.Shogi
 
         public override string ToString()
         {
-            return Notation.PieceName(this, false);
+            return Notation.PieceName(this);
         }
 
         public bool Equals(Piece other)
