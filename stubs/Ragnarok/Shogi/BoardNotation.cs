@@ -106,7 +106,7 @@ namespace Ragnarok.Shogi
             for (; pos < s.Length; pos++)
             {
                 char c = s[pos];
-                if ("右左直上引寄行入".IndexOf(c) >= 0) words.Add(c == '行' || c == '入' ? '上' : c);
+                if ("右左直上引寄行".IndexOf(c) >= 0) words.Add(c == '行' ? '上' : c);
                 else if (c == '打') drop = true;
                 else if (c == '成') promote = true;
                 else if (c != '不') break;
