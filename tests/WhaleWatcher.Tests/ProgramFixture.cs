@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Ragnarok.Forms;
+using WhaleLibrary;
+using WhaleWatcher.AppModes;
+using WhaleWatcher.Usi;
+using WhaleWatcher.View;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WhaleWatcher.Tests
+{
+    /// <summary>
+    /// Runs the program as Program.Main does, on its own UI thread, once for all tests. Message
+    /// boxes are answered (OK/Yes) and their texts kept, so that tests can read them.
+    /// </summary>
+    public static class ProgramFixture
+    {
+        public const string EnginePath = "/usr/games/fairy-stockfish";
+
+        private static readonly object SyncRoot = new object();
+        private static MainForm mainForm;
+        private static readonly List<string> messages = new List<string>();
+
+        public static MainForm MainForm
+        {
+            get { Start(); return mainForm; }
+        }
+
+        public static UsiEngineData EngineData
+        {
+            get { return UsiEngineData.CreateEngine(UsiConnectData.CreateExe(EnginePath)); }
+        }
+
+        public static void Start()
+        {
+            lock (SyncRoot)
+            {
+                if (mainForm != null) return;
+
+                // The test folder stands in for the installed program: settings start fresh and
+                // the image folders that the build makes beside the program exist.
+                File.Delete(Settings.FilePath);
+                foreach (var kind in new[] { "Piece", "Board", "PieceBox" })
+                    Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", kind));
+                var ready = new ManualResetEventSlim();
+                Exception error = null;
+                var thread = new Thread(() =>
+                {
+                  try
+                  {
+                    FormsUtil.Initialize();
+                    Global.Initialize();
+                    Global.Settings.SD_IsAutoShowGameInfo = false;
+                    Global.Settings.SD_IsAutoShowKifuInfo = false;
+                    Global.Settings.SD_IsAutoShowScoreGraph = false;
+                    mainForm = new MainForm(Global.MainViewModel);
+                    AppMode.NextMode(null);
+                    LibGlobal.FrameTimer.Start();
+                    var answerTimer = new System.Windows.Forms.Timer { Interval = 100 };
+                    answerTimer.Tick += (_, __) => AnswerMessageBoxes();
+                    answerTimer.Start();
+                    mainForm.Shown += (_, __) => ready.Set();
+                    Application.Run(mainForm);
+                  }
+                  catch (Exception ex)
+                  {
+                    error = ex;
+                    ready.Set();
+                  }
+                });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.IsBackground = true;
+                thread.Start();
+                ready.Wait(TimeSpan.FromSeconds(30));
+                if (error != null) throw new InvalidOperationException("the program did not start", error);
+            }
+        }
+
+        /// <summary>
+        /// Closes every open message box with OK (Yes) and keeps its text.
+        /// </summary>
+        private static void AnswerMessageBoxes()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!form.GetType().Name.Contains("MessageBox")) continue;
+
+                var texts = form.GetType()
+                    .GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .Where(f => f.FieldType == typeof(string))
+                    .Select(f => (string)f.GetValue(form))
+                    .Where(s => !string.IsNullOrEmpty(s) && s != form.Text);
+                lock (messages) messages.Add(string.Join("\n", texts));
+                form.DialogResult = DialogResult.Yes;
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread and returns its result.
+        /// </summary>
+        public static T OnUi<T>(Func<T> func)
+        {
+            Start();
+            T result = default(T);
+            Exception error = null;
+            mainForm.Invoke((Action)(() =>
+            {
+                try { result = func(); }
+                catch (Exception ex) { error = ex; }
+            }));
+            if (error != null) throw new AggregateException(error);
+            return result;
+        }
+
+        public static void OnUi(Action action)
+        {
+            OnUi<object>(() => { action(); return null; });
+        }
+
+        /// <summary>
+        /// Waits until the condition (checked on the UI thread) holds.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (OnUi(condition)) return true;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Takes the texts of the message boxes answered so far.
+        /// </summary>
+        public static List<string> TakeMessages()
+        {
+            lock (messages)
+            {
+                var result = messages.ToList();
+                messages.Clear();
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Brings the program back to normal mode with the initial position.
+        /// </summary>
+        public static void Reset()
+        {
+            OnUi(() =>
+            {
+                AppMode.NextMode(null);
+                LibGlobal.NodeTree.ResetBoard(new Ragnarok.Shogi.Board());
+            });
+            TakeMessages();
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Threading;
+using Ragnarok.Shogi;
+using WhaleWatcher.Usi;
+using WhaleWatcher.Usi.Engine;
+using Xunit;
+
+namespace WhaleWatcher.Tests
+{
+    /// <summary>
+    /// A USI session with Debian's fairy-stockfish through the program's engine classes.
+    /// </summary>
+    public class UsiEngineTests
+    {
+        private static T Wait<T>(Action<EventHandler<T>> start) where T : EventArgs
+        {
+            T result = null;
+            var done = new ManualResetEventSlim();
+            start((_, e) => { result = e; done.Set(); });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the engine did not answer");
+            return result;
+        }
+
+        [Fact]
+        public void ComputerEngineGivesLegalBestMove()
+        {
+            using (var engine = new UsiComputerEngine(ProgramFixture.EngineData) { LogName = "test" })
+            {
+                engine.Connect();
+                Assert.Null(Wait<UsiEngineStateEventArgs>(cb => engine.GoState(UsiEngineState.UsiOk, cb)).Exception);
+                Assert.Contains("Stockfish", engine.Name);
+                Assert.True(engine.HasMultiPV);
+                Assert.Null(Wait<UsiEngineStateEventArgs>(engine.PrepareGame).Exception);
+
+                var board = new Board();
+                board.DoMove(board.SfenToMove("7g7f"));
+                var data = new UsiStartThinkData
+                {
+                    Board = board,
+                    BlackTotalTime = TimeSpan.Zero,
+                    WhiteTotalTime = TimeSpan.Zero,
+                    Byoyomi = TimeSpan.FromSeconds(1),
+                };
+                var result = Wait<UsiThinkEventArgs>(cb => engine.StartThink(data, cb));
+
+                Assert.Null(result.Exception);
+                Assert.Equal(BWType.White, result.Move.BWType);
+                Assert.True(board.CanMove(result.Move));
+            }
+        }
+
+        [Fact]
+        public void MissingEngineProgramFailsToConnect()
+        {
+            var data = UsiEngineData.CreateEngine(UsiConnectData.CreateExe("/nonexistent/engine"));
+            Assert.ThrowsAny<Exception>(() => UsiEngineHolder.Create(data, "missing"));
+        }
+    }
+}
