@@ -31,6 +31,9 @@ namespace WhaleWatcher
 
                 // メイン画面
                 var mainForm = new MainForm(Global.MainViewModel);
+                // Mono does not fill the docked children of an auto-sized form, which would cut
+                // off the board; MainForm.OnLoad sets the size itself.
+                mainForm.AutoSize = false;
                 AppMode.NextMode(null);
                 LibGlobal.FrameTimer.Start();
                 Application.Run(mainForm);

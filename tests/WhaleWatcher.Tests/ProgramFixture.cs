@@ -60,7 +60,7 @@ namespace WhaleWatcher.Tests
                     Global.Settings.SD_IsAutoShowGameInfo = false;
                     Global.Settings.SD_IsAutoShowKifuInfo = false;
                     Global.Settings.SD_IsAutoShowScoreGraph = false;
-                    mainForm = new MainForm(Global.MainViewModel);
+                    mainForm = new MainForm(Global.MainViewModel) { AutoSize = false };
                     AppMode.NextMode(null);
                     LibGlobal.FrameTimer.Start();
                     var answerTimer = new System.Windows.Forms.Timer { Interval = 100 };
