@@ -10,7 +10,7 @@ using WhaleWatcher.Usi;
 
 namespace WhaleWatcher.ViewModel
 {
-    public sealed class AnalyzeDialogViewModel2 : NotifyObject
+    public class AnalyzeDialogViewModel2 : NotifyObject
     {
         #region 初期化/終了処理
 
