@@ -4,6 +4,7 @@ using System.Linq;
 using Ragnarok;
 using Ragnarok.ObjectModel;
 using Ragnarok.Shogi;
+using WhaleLibrary;
 
 namespace WhaleWatcher.Model
 {
@@ -228,9 +229,25 @@ namespace WhaleWatcher.Model
                 node = CurrNode.AddNextNode(new MoveNode(board, move, false), isMain, true);
                 if (node == null)
                     return null;
+                if (ScoreIsForGame)
+                    node.PVInfoList = CreateGameScoreList(move.BWType);
             }
             MoveTo(node, move);
             return node;
+        }
+
+        /// <summary>
+        /// 対局中のエンジンの評価値を、先手は0番目、後手は1番目として記録します。
+        /// </summary>
+        private static List<PVInfo> CreateGameScoreList(BWType turn)
+        {
+            var model = LibGlobal.GameModel;
+            var engine = model == null ? null : turn == BWType.Black ? model.BlackEngine : model.WhiteEngine;
+            if (engine == null || !engine.IsComputer || engine.Score == null)
+                return null;
+
+            var info = new PVInfo { Value = engine.Score.Absolute.Value };
+            return turn == BWType.Black ? new List<PVInfo> { info } : new List<PVInfo> { null, info };
         }
 
         /// <summary>
