@@ -265,9 +265,7 @@ namespace WhaleWatcher.View {
       base.OnDragDrop(e);
       var paths = e.Data.GetData(DataFormats.FileDrop) as string[];
       if (paths != null && paths.Any()) {
-        using (var sr = new StreamReader(paths[0], KifuObject.DefaultEncoding)) {
-          LibCommands.LoadKifu(sr);
-        }
+        LibCommands.LoadKifu(new StringReader(LibCommands.ReadKifuText(paths[0])));
       }
     }
 

@@ -153,6 +153,45 @@ namespace WhaleWatcher.Tests
         }
 
         /// <summary>
+        /// Runs the command on the UI thread as its menu item does; it must be enabled.
+        /// </summary>
+        public static void Execute(Ragnarok.Forms.Input.ICommand command, object parameter = null)
+        {
+            OnUi(() =>
+            {
+                Assert.True(command.CanExecute(parameter), "the command is disabled");
+                command.Execute(parameter);
+            });
+        }
+
+        /// <summary>
+        /// Reads a field of the program's object, e.g. a form's control.
+        /// </summary>
+        public static T Field<T>(object obj, string name)
+        {
+            return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(obj);
+        }
+
+        /// <summary>
+        /// Waits for an open form of the type (e.g. a modal dialog started with BeginInvoke).
+        /// </summary>
+        public static T WaitForForm<T>(Func<T, bool> match = null) where T : Form
+        {
+            T form = null;
+            Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null, 10),
+                typeof(T).Name + " did not open");
+            return form;
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread later, as a click that opens a modal dialog does.
+        /// </summary>
+        public static void BeginOnUi(Action action)
+        {
+            MainForm.BeginInvoke(action);
+        }
+
+        /// <summary>
         /// Brings the program back to normal mode with the initial position.
         /// </summary>
         public static void Reset()

@@ -141,7 +141,7 @@ namespace WhaleLibrary.Command
         /// <summary>
         /// ファイルの文字コードを判定して読みます。UTF-8として読めなければShift_JISです。
         /// </summary>
-        private static string ReadKifuText(string path)
+        internal static string ReadKifuText(string path)
         {
             var bytes = File.ReadAllBytes(path);
             try
