@@ -76,7 +76,7 @@ namespace WhaleWatcher.AppModes
 				}
 			}
 			if (!board.Validate()) {
-				DialogUtil.ShowError("局面にエラーが含まれているため、検討モードを終了できません ((+_+))");
+				DialogUtil.ShowError("局面にエラーが含まれているため、局面編集モードを終了できません ((+_+))");
 				return false;
 			}
 			return true;

@@ -1002,7 +1002,6 @@ namespace WhaleWatcher.View {
       // 
       // autoPlayToolStripButton
       // 
-      this.autoPlayToolStripButton.CheckOnClick = true;
       this.autoPlayToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
       this.autoPlayToolStripButton.Image = global::WhaleWatcher.Properties.Resources.autoplay;
       this.autoPlayToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
@@ -1015,7 +1014,6 @@ namespace WhaleWatcher.View {
       // 
       // moveArrowToolStripButton
       // 
-      this.moveArrowToolStripButton.CheckOnClick = true;
       this.moveArrowToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
       this.moveArrowToolStripButton.Image = global::WhaleWatcher.Properties.Resources.move_arrow;
       this.moveArrowToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;

@@ -165,6 +165,19 @@ namespace WhaleWatcher.Tests
         }
 
         /// <summary>
+        /// Presses a key (with modifiers) in the form, as its key handling and menu shortcuts see it.
+        /// </summary>
+        public static bool PressKey(Form form, Keys keys)
+        {
+            return OnUi(() =>
+            {
+                var msg = Message.Create(form.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero);
+                return (bool)form.GetType().GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { msg, keys });
+            });
+        }
+
+        /// <summary>
         /// Reads a field of the program's object, e.g. a form's control.
         /// </summary>
         public static T Field<T>(object obj, string name)
