@@ -184,8 +184,8 @@ namespace WhaleWatcher.View
 				moveSelectMenu.Items.Clear();
 
 				var parent = tree.CurrNode.PrevNode;
-				// With one or no children there is nothing to choose, so the menu stays empty.
-				if(parent.NextNodes.Count() <= 1) return;
+				// At the start node, or with one or no children, there is nothing to choose, so the menu stays empty.
+				if(parent == null || parent.NextNodes.Count() <= 1) return;
 
 				parent.NextNodes.ForEachWithIndex((child, index) =>
 				{

@@ -503,7 +503,6 @@ namespace WhaleWatcher.View {
       // copyBoardAsKifToolStripMenuItem
       // 
       this.copyBoardAsKifToolStripMenuItem.Name = "copyBoardAsKifToolStripMenuItem";
-      this.copyBoardAsKifToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.B)));
       this.copyBoardAsKifToolStripMenuItem.Size = new System.Drawing.Size(258, 22);
       this.copyBoardAsKifToolStripMenuItem.Tag = "CopyBoardAsKif";
       this.copyBoardAsKifToolStripMenuItem.Text = "KIF/KI2形式で局面をコピー(&K)";

@@ -347,14 +347,11 @@ namespace WhaleLibrary.Command
         /// </summary>
         private static void ShowLogFile(string path, string title)
         {
-            var text = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
             var form = new Form { Text = title + " - " + path, Width = 800, Height = 500 };
-            var textBox = new TextBox
-            {
-                Dock = DockStyle.Fill, Multiline = true, ReadOnly = true,
-                ScrollBars = ScrollBars.Both, WordWrap = false, Text = text,
-            };
-            form.Controls.Add(textBox);
+            // A list of lines: Mono's TextBox takes about a minute to lay out a log of a megabyte.
+            var list = new ListBox { Dock = DockStyle.Fill, HorizontalScrollbar = true, IntegralHeight = false };
+            if (File.Exists(path)) list.Items.AddRange(File.ReadAllLines(path));
+            form.Controls.Add(list);
             form.Show(LibGlobal.MainWindow);
         }
 
