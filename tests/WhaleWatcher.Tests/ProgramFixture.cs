@@ -140,6 +140,36 @@ namespace WhaleWatcher.Tests
         }
 
         /// <summary>
+        /// Opens a modal dialog by the action, run later on the UI thread, and waits until it shows.
+        /// </summary>
+        public static T ShowModal<T>(Action open) where T : Form
+        {
+            MainForm.BeginInvoke(open);
+            T form = null;
+            Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)) != null),
+                typeof(T).Name + " did not open");
+            return form;
+        }
+
+        /// <summary>
+        /// A form's own (designer) field, e.g. one of its controls.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Waits until a message box whose text contains the part was answered; returns all texts seen.
+        /// </summary>
+        public static string WaitForMessage(string part, int seconds = 30)
+        {
+            var seen = new List<string>();
+            WaitFor(() => { seen.AddRange(TakeMessages()); return seen.Any(m => m.Contains(part)); }, seconds);
+            return string.Join("\n--\n", seen);
+        }
+
+        /// <summary>
         /// Takes the texts of the message boxes answered so far.
         /// </summary>
         public static List<string> TakeMessages()

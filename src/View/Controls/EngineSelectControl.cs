@@ -22,10 +22,11 @@ namespace WhaleWatcher.View.Controls
         public EngineSelectControl()
         {
             this.comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.comboBox.SetBounds(12, 24, 220, 20);
-            this.comboBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            this.comboBox.Dock = DockStyle.Top;
             this.comboBox.SelectedIndexChanged += OnSelectedIndexChanged;
             this.groupBox.Dock = DockStyle.Fill;
+            // Mono sizes an auto-sized control around a docked child as empty.
+            MinimumSize = new System.Drawing.Size(240, 60);
             this.groupBox.Controls.Add(this.comboBox);
             Controls.Add(this.groupBox);
         }
