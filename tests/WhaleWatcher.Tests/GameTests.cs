@@ -34,7 +34,7 @@ namespace WhaleWatcher.Tests
         {
             return OnUi(() =>
             {
-                var data = Global.EngineDataList.FirstOrDefault(d => d.EngineType == UsiEngineType.Computer);
+                var data = Global.EngineDataList.FirstOrDefault(d => d.ConnectData.ExeFilePath == EnginePath);
                 if (data == null)
                 {
                     data = EngineData;
@@ -47,9 +47,10 @@ namespace WhaleWatcher.Tests
 
         /// <summary>
         /// Opens the game dialog by the command with the players (true: the engine, false: the
-        /// human) and byoyomi seconds of each side chosen, and presses OK.
+        /// human) and byoyomi seconds of each side chosen, lets the test choose more, and presses OK.
         /// </summary>
-        private static NormalGameDialog StartGame(ICommand command, bool blackEngine, int blackByoyomi, bool whiteEngine, int whiteByoyomi)
+        private static NormalGameDialog StartGame(ICommand command, bool blackEngine, int blackByoyomi, bool whiteEngine, int whiteByoyomi,
+            Action<NormalGameDialog> choose = null)
         {
             var engine = Engine();
             OnUi(() =>
@@ -60,9 +61,14 @@ namespace WhaleWatcher.Tests
                 st.GM_TimeData = new UsiTimeData { Byoyomi = TimeSpan.FromSeconds(blackByoyomi) };
                 st.GM_TimeData2 = new UsiTimeData { Byoyomi = TimeSpan.FromSeconds(whiteByoyomi) };
                 st.GM_UseTimeData2 = true;
+                st.GM_StartBoard.BoardType = BoardType.HIRATE;
             });
             var dlg = ShowModal<NormalGameDialog>(() => CommandUtil.ExecuteCommand(command));
-            OnUi(() => Field<Button>(dlg, "okButton").PerformClick());
+            OnUi(() =>
+            {
+                choose?.Invoke(dlg);
+                Field<Button>(dlg, "okButton").PerformClick();
+            });
             Assert.True(WaitFor(() => AppMode.CurrentType == AppModeType.Game), "the game did not start");
             return dlg;
         }
@@ -77,28 +83,57 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
-        public void GameFromSetPositionStartsThereAndEngineAnswersUntilHumanResigns()
+        public void GameFromSetHandicapPositionAlternatesMovesUntilHumanResigns()
         {
             Reset();
             OnUi(() => LibCommands.LoadKifu(new StringReader("+7776FU\n-3334FU\n+8822UM\n")));
             OnUi(() => LibCommands.GotoLastState.Execute());
 
-            var dlg = StartGame(Commands.OpenNormalGameDialog, false, 60, true, 1);
+            var dlg = StartGame(Commands.OpenNormalGameDialog, false, 60, true, 1, d => Field<ComboBox>(d, "posiComboBox").SelectedValue = BoardType.KY);
             // Both players can be seen and chosen in the dialog.
             Assert.All(new[] { "blackEngineControl", "whiteEngineControl" },
                 name => Assert.True(Field<EngineSelectControl>(dlg, name).Height >= 40, name));
-            Assert.Equal(0, OnUi(() => LibGlobal.NodeTree.NodeListCount - 1));
 
-            HumanMove("2g2f");
-            Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 2), "the engine did not answer");
-            var move = OnUi(() => LibGlobal.NodeTree.CurrNode.Move);
-            Assert.Equal(BWType.White, move.BWType);
-            Assert.True(OnUi(() => Commands.Resign.CanExecute(null)));
+            // In a handicap game the engine (上手, White) moves first from the set position.
+            Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 1), "the engine did not move first");
+            var nodes = OnUi(() => LibGlobal.NodeTree.NodeList);
+            Assert.True(nodes[0].Board.BoardEquals(BoardTypeUtil.ToBoard(BoardType.KY)));
+            Assert.Equal(BWType.White, nodes[1].Move.BWType);
+            HumanMove("7g7f");
+            Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 3), "the engine did not answer");
 
             OnUi(() => CommandUtil.ExecuteCommand(Commands.Resign));
             Assert.Contains("先手が投了したため後手の勝ちとなりました", WaitForMessage("投了"));
             Assert.True(WaitFor(() => AppMode.CurrentType == AppModeType.None));
             Assert.Equal(SpecialMoveType.Resign, OnUi(() => LibGlobal.NodeTree.CurrNode.Move.SpecialMoveType));
+        }
+
+        [Fact]
+        public void GameDialogRefusesEngineThatCannotStartAndStaysOpen()
+        {
+            Reset();
+            var missing = UsiEngineData.CreateEngine(UsiConnectData.CreateExe("/nonexistent/engine"));
+            missing.Name = "missing";
+            OnUi(() => Global.EngineDataList.Add(missing));
+            try
+            {
+                var dlg = ShowModal<NormalGameDialog>(() => CommandUtil.ExecuteCommand(Commands.OpenNormalGameDialog));
+                OnUi(() =>
+                {
+                    Field<EngineSelectControl>(dlg, "whiteEngineControl").SelectedEngineData = missing;
+                    Field<Button>(dlg, "okButton").PerformClick();
+                });
+                Assert.Contains("後手番の思考エンジンの作成に失敗しました", WaitForMessage("失敗"));
+                Assert.True(OnUi(() => dlg.Visible), "the dialog closed");
+
+                OnUi(() => Field<Button>(dlg, "cancelButton").PerformClick());
+                Assert.True(WaitFor(() => !dlg.Visible));
+                Assert.Equal(AppModeType.None, OnUi(() => AppMode.CurrentType));
+            }
+            finally
+            {
+                OnUi(() => Global.EngineDataList.Remove(missing));
+            }
         }
 
         [Fact]
@@ -117,6 +152,22 @@ namespace WhaleWatcher.Tests
             Assert.Equal(3, nodes.Count);
             Assert.True(nodes[2].Board.IsCheckMated());
             Assert.Equal(SpecialMoveType.CheckMate, nodes.Last().Move.SpecialMoveType);
+        }
+
+        [Theory]
+        [InlineData("startpos", "", "5i5h 5a5b 5h5i 5b5a", SpecialMoveType.Sennichite, "千日手のため引き分けとなりました")]
+        [InlineData("8k/9/R8/9/9/9/9/9/4K4 b - 1", "9c9a", "1a1b 9a9b 1b1a 9b9a", SpecialMoveType.OuteSennichite, "王手の千日手のため後手の勝ちとなりました")]
+        public void FourfoldRepetitionEndsTheGame(string sfen, string first, string cycle, SpecialMoveType end, string message)
+        {
+            Reset();
+            OnUi(() => LibGlobal.NodeTree.ResetBoard(Board.ParseSfen(sfen)));
+            StartGame(Commands.OpenNormalGameDialog_Current, false, 60, false, 60);
+
+            var moves = (first + " " + cycle + " " + cycle + " " + cycle).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (var move in moves)
+                HumanMove(move);
+            Assert.Contains(message, WaitForMessage("千日手"));
+            Assert.Equal(end, OnUi(() => LibGlobal.NodeTree.CurrNode.Move.SpecialMoveType));
         }
 
         [Fact]

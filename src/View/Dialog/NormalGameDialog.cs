@@ -48,6 +48,8 @@ namespace WhaleWatcher.View.Dialog {
 		/// </summary>
 		public NormalGameDialog(NormalGameDialogViewModel model) {
 			InitializeComponent();
+			// Mono closes a modal form as soon as DialogResult is set, before ExecuteOK may refuse.
+			this.okButton.DialogResult = DialogResult.None;
 
 			ViewUtil.InitializeForm(this);
 
