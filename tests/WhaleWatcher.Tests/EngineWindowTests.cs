@@ -26,7 +26,7 @@ namespace WhaleWatcher.Tests
     public class EngineWindowTests
     {
         [Fact]
-        public void EngineListRegistersEngineWithNameAndOptionsAndPersistsIt()
+        public void EngineListRegistersEngineWithNameAndEditedOptionsAndPersistsIt()
         {
             Reset();
             var list = ShowModal<EngineListDialog>(() => CommandUtil.ExecuteCommand(LibCommands.OpenEngineListDialog));
@@ -37,6 +37,7 @@ namespace WhaleWatcher.Tests
                 Field<Button>(edit, "connectButton").PerformClick();
                 var options = Field<DataGridView>(edit, "optionGrid").Rows.Cast<DataGridViewRow>();
                 Assert.Contains(options, row => (string)row.Cells[0].Value == "USI_Hash");
+                options.Single(row => (string)row.Cells[0].Value == "MultiPV").Cells[2].Value = "3";
                 Field<Button>(edit, "okButton").PerformClick();
                 return Field<TextBox>(edit, "nameTextBox").Text;
             });
@@ -48,7 +49,13 @@ namespace WhaleWatcher.Tests
             var data = OnUi(() => Global.EngineDataList.Last());
             Assert.Equal(name, data.Name);
             Assert.Equal(EnginePath, data.ConnectData.ExeFilePath);
-            Assert.Contains(name, File.ReadAllText(Settings.FilePath));
+            var saved = Settings.Load().AS_EngineDataList.Single(d => d.Id == data.Id);
+            Assert.Equal(name, saved.Name);
+            Assert.Equal(EnginePath, saved.ConnectData.ExeFilePath);
+            Assert.Equal(data.OptionList.Count, saved.OptionList.Count);
+            // The edited option is set when the engine starts.
+            using (var engine = UsiEngineHolder.Create(saved, "list"))
+                Assert.Equal("3", engine.OptionList.Single(o => o.Name == "MultiPV").DefaultValue);
             OnUi(() =>
             {
                 Assert.Contains(data, new NormalGameDialogViewModel(Global.Settings, true).EngineDataList);

@@ -62,6 +62,8 @@ namespace WhaleWatcher.Tests
                 st.GM_TimeData2 = new UsiTimeData { Byoyomi = TimeSpan.FromSeconds(whiteByoyomi) };
                 st.GM_UseTimeData2 = true;
                 st.GM_StartBoard.BoardType = BoardType.HIRATE;
+                // The engines answer close to their byoyomi; a busy machine must not lose them the game.
+                st.GM_IsComputerTimeoutAsLose = false;
             });
             var dlg = ShowModal<NormalGameDialog>(() => CommandUtil.ExecuteCommand(command));
             OnUi(() =>
@@ -140,7 +142,15 @@ namespace WhaleWatcher.Tests
         public void GameFromCurrentMateInOnePositionEndsInCheckmate()
         {
             Reset();
-            OnUi(() => LibGlobal.NodeTree.ResetBoard(Board.ParseSfen("8k/9/8P/9/9/9/9/9/4K4 b G 1")));
+            OnUi(() =>
+            {
+                // Two moves lead to a mate in one for Black; the two after them are left behind.
+                LibGlobal.NodeTree.ResetBoard(Board.ParseSfen("8k/9/p7P/9/9/9/9/9/3K5 b G 1"));
+                foreach (var sfen in new[] { "6i5i", "9c9d", "5i4i", "1a2a" })
+                    LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove(sfen));
+                LibCommands.MoveUndo.Execute();
+                LibCommands.MoveUndo.Execute();
+            });
 
             StartGame(Commands.OpenNormalGameDialog_Current, true, 1, true, 1);
             var text = WaitForMessage("詰み");
@@ -149,9 +159,10 @@ namespace WhaleWatcher.Tests
             Assert.DoesNotContain("エラー", text);
             Assert.True(WaitFor(() => AppMode.CurrentType == AppModeType.None));
             var nodes = OnUi(() => LibGlobal.NodeTree.NodeList);
-            Assert.Equal(3, nodes.Count);
-            Assert.True(nodes[2].Board.IsCheckMated());
-            Assert.Equal(SpecialMoveType.CheckMate, nodes.Last().Move.SpecialMoveType);
+            Assert.Equal(5, nodes.Count);
+            Assert.Single(nodes[2].NextNodes);
+            Assert.True(nodes[3].Board.IsCheckMated());
+            Assert.Equal(SpecialMoveType.CheckMate, nodes[4].Move.SpecialMoveType);
         }
 
         [Theory]
@@ -211,6 +222,7 @@ namespace WhaleWatcher.Tests
                 OnUi(() =>
                 {
                     Global.Settings.SD_IsAutoShowGameInfo = false;
+                    Global.Settings.Save();
                     CommandUtil.ExecuteCommand(Commands.Interrupt);
                     LibGlobal.InfoForm?.Close();
                 });
