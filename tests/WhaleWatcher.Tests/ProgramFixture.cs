@@ -28,6 +28,18 @@ namespace WhaleWatcher.Tests
         private static MainForm mainForm;
         private static readonly List<string> messages = new List<string>();
 
+        /// <summary>
+        /// The test folder stands in for the installed program's folder, not the test host's
+        /// (Mono keeps the base folder in the domain's setup); the program's files go there.
+        /// </summary>
+        static ProgramFixture()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain)
+                .GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(ProgramFixture).Assembly.Location);
+        }
+
         public static MainForm MainForm
         {
             get { Start(); return mainForm; }
@@ -44,8 +56,8 @@ namespace WhaleWatcher.Tests
             {
                 if (mainForm != null) return;
 
-                // The test folder stands in for the installed program: settings start fresh and
-                // the image folders that the build makes beside the program exist.
+                // Settings start fresh and the image folders that the build makes beside the
+                // program exist.
                 File.Delete(Settings.FilePath);
                 foreach (var kind in new[] { "Piece", "Board", "PieceBox" })
                     Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", kind));

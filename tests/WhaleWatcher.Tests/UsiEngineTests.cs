@@ -52,6 +52,7 @@ namespace WhaleWatcher.Tests
         [Fact]
         public void MissingEngineProgramFailsToConnect()
         {
+            ProgramFixture.Start();
             var data = UsiEngineData.CreateEngine(UsiConnectData.CreateExe("/nonexistent/engine"));
             Assert.ThrowsAny<Exception>(() => UsiEngineHolder.Create(data, "missing"));
         }
