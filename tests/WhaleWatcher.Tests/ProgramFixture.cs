@@ -28,6 +28,18 @@ namespace WhaleWatcher.Tests
         private static MainForm mainForm;
         private static readonly List<string> messages = new List<string>();
 
+        /// <summary>
+        /// The test folder stands in for the installed program's folder, not the test host's
+        /// (Mono keeps the base folder in the domain's setup); the program's files go there.
+        /// </summary>
+        static ProgramFixture()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain)
+                .GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(ProgramFixture).Assembly.Location);
+        }
+
         public static MainForm MainForm
         {
             get { Start(); return mainForm; }
@@ -44,8 +56,8 @@ namespace WhaleWatcher.Tests
             {
                 if (mainForm != null) return;
 
-                // The test folder stands in for the installed program: settings start fresh and
-                // the image folders that the build makes beside the program exist.
+                // Settings start fresh and the image folders that the build makes beside the
+                // program exist.
                 File.Delete(Settings.FilePath);
                 foreach (var kind in new[] { "Piece", "Board", "PieceBox" })
                     Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", kind));
@@ -137,6 +149,36 @@ namespace WhaleWatcher.Tests
                 Thread.Sleep(100);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Opens a modal dialog by the action, run later on the UI thread, and waits until it shows.
+        /// </summary>
+        public static T ShowModal<T>(Action open) where T : Form
+        {
+            MainForm.BeginInvoke(open);
+            T form = null;
+            Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)) != null),
+                typeof(T).Name + " did not open");
+            return form;
+        }
+
+        /// <summary>
+        /// A form's own (designer) field, e.g. one of its controls.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Waits until a message box whose text contains the part was answered; returns all texts seen.
+        /// </summary>
+        public static string WaitForMessage(string part, int seconds = 30)
+        {
+            var seen = new List<string>();
+            WaitFor(() => { seen.AddRange(TakeMessages()); return seen.Any(m => m.Contains(part)); }, seconds);
+            return string.Join("\n--\n", seen);
         }
 
         /// <summary>
