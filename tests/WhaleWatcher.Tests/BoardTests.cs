@@ -55,7 +55,7 @@ namespace WhaleWatcher.Tests
             Assert.True(ProgramFixture.OnUi(() => element.IsVisible));
 
             var setting = MainField<ToolStripMenuItem>("settingEvaluationToolStripMenuItem");
-            ProgramFixture.BeginOnUi(() => setting.PerformClick());
+            ProgramFixture.MainForm.BeginInvoke((Action)setting.PerformClick);
             var dialog = ProgramFixture.WaitForForm<Form>(f => f.Text == "評価値画像の設定");
             ProgramFixture.OnUi(() =>
             {

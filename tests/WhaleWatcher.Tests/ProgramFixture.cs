@@ -220,15 +220,7 @@ namespace WhaleWatcher.Tests
         }
 
         /// <summary>
-        /// Reads a field of the program's object, e.g. a form's control.
-        /// </summary>
-        public static T Field<T>(object obj, string name)
-        {
-            return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(obj);
-        }
-
-        /// <summary>
-        /// Waits for an open form of the type (e.g. a modal dialog started with BeginInvoke).
+        /// Waits for an open form of the type that matches (a window a command opened).
         /// </summary>
         public static T WaitForForm<T>(Func<T, bool> match = null) where T : Form
         {
@@ -236,14 +228,6 @@ namespace WhaleWatcher.Tests
             Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null, 10),
                 typeof(T).Name + " did not open");
             return form;
-        }
-
-        /// <summary>
-        /// Runs the action on the UI thread later, as a click that opens a modal dialog does.
-        /// </summary>
-        public static void BeginOnUi(Action action)
-        {
-            MainForm.BeginInvoke(action);
         }
 
         /// <summary>

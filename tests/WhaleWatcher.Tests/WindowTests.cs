@@ -128,8 +128,7 @@ namespace WhaleWatcher.Tests
         private static SettingDialog OpenSettingDialog()
         {
             Assert.True(Get(() => Commands.OpenSettingDialog.CanExecute()));
-            ProgramFixture.BeginOnUi(() => Commands.OpenSettingDialog.Execute());
-            return ProgramFixture.WaitForForm<SettingDialog>();
+            return ProgramFixture.ShowModal<SettingDialog>(() => Commands.OpenSettingDialog.Execute());
         }
 
         private static void SetOpacityAndClose(SettingDialog dialog, decimal opacity, string button)
@@ -184,8 +183,7 @@ namespace WhaleWatcher.Tests
         [Fact]
         public void VersionDialogShowsTheProgramsNameAndVersion()
         {
-            ProgramFixture.BeginOnUi(() => LibCommands.OpenVersionDialog.Execute());
-            var dialog = ProgramFixture.WaitForForm<VersionDialog>();
+            var dialog = ProgramFixture.ShowModal<VersionDialog>(() => LibCommands.OpenVersionDialog.Execute());
             var name = (Assembly.GetEntryAssembly() ?? typeof(MainForm).Assembly).GetName();
             Assert.Equal(name.Name, Get(() => ProgramFixture.Field<Label>(dialog, "nameLabel").Text));
             Assert.Equal("バージョン " + name.Version, Get(() => ProgramFixture.Field<Label>(dialog, "versionLabel").Text));
@@ -206,7 +204,7 @@ namespace WhaleWatcher.Tests
             try
             {
                 Assert.Same(second, Get(() => LibGlobal.MainWindow));
-                ProgramFixture.BeginOnUi(() => LibCommands.Close.Execute());
+                second.BeginInvoke((Action)(() => LibCommands.Close.Execute()));
                 Assert.True(ProgramFixture.WaitFor(() => second.IsDisposed, 10));
                 Assert.Contains(ProgramFixture.TakeMessages(), m => m.Contains("終了しますか"));
             }
