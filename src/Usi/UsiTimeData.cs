@@ -25,9 +25,13 @@ namespace WhaleWatcher.Usi
             return (UsiTimeData)MemberwiseClone();
         }
 
+        /// <summary>
+        /// 持ち時間と秒読みが負でなく、どちらかが0より大きいかを調べます。
+        /// </summary>
         public bool Validate()
         {
-            return TotalTime >= TimeSpan.Zero && Byoyomi >= TimeSpan.Zero;
+            return TotalTime >= TimeSpan.Zero && Byoyomi >= TimeSpan.Zero &&
+                (TotalTime > TimeSpan.Zero || Byoyomi > TimeSpan.Zero);
         }
 
         public override string ToString()

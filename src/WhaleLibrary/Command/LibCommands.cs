@@ -338,6 +338,7 @@ namespace WhaleLibrary.Command
             using (var dlg = new EngineListDialog(Global.EngineDataList))
             {
                 DialogUtil.SetCenterMouse(dlg);
+                DialogUtil.AdjustInDisplay(dlg);
                 dlg.ShowDialog(LibGlobal.MainWindow);
             }
         }
