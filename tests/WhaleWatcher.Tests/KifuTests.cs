@@ -121,7 +121,7 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
-        public void CopiedBoardReadsBackAsTheCurrentPosition()
+        public void CopiedBoardShowsTheCurrentPosition()
         {
             LoadKif();
             ProgramFixture.Execute(LibCommands.GotoLastState);
