@@ -136,6 +136,12 @@ namespace WhaleWatcher.Tests
             Assert.Equal("P3-FU * -FU-FU-FU-FU * -FU-FU", csa[2]);
             Assert.Equal("P6 *  * +FU *  *  *  * +FU * ", csa[5]);
             Assert.Equal("+", csa.Last());
+
+            // The copied position pastes back as a kifu that starts there.
+            var board = ProgramFixture.OnUi(() => LibGlobal.NodeTree.Board.Clone(false));
+            ProgramFixture.Execute(LibCommands.PasteKifu);
+            Assert.True(ProgramFixture.OnUi(() => Board.BoardEquals(board, LibGlobal.NodeTree.RootNode.Board)));
+            Assert.Empty(ProgramFixture.TakeMessages());
         }
     }
 }

@@ -212,7 +212,7 @@ namespace Ragnarok.Shogi
             public Board Bod
             {
                 get { return bod ?? (bod = new Board(false)); }
-                set { bod = value; }
+                set { bod = value; recognized = true; }
             }
 
             /// <summary>
