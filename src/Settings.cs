@@ -48,7 +48,9 @@ namespace WhaleWatcher
             {
                 foreach (var prop in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if (prop.CanRead && prop.CanWrite && prop.GetIndexParameters().Length == 0 && prop.Name.Contains("_") && !prop.Name.StartsWith("CD_Floodgate"))
+                    // The floodgate strings are views of CD_FloodgateConnectData, which is saved.
+                    var isView = prop.PropertyType == typeof(string) && prop.Name.StartsWith("CD_Floodgate");
+                    if (prop.CanRead && prop.CanWrite && prop.GetIndexParameters().Length == 0 && prop.Name.Contains("_") && !isView)
                         yield return prop;
                 }
             }
