@@ -21,11 +21,16 @@ namespace WhaleWatcher.View.Controls
 
         public EngineSelectControl()
         {
+            // Anchored rather than docked, so that the control's preferred size (AutoSize, table
+            // layout) is the group box's bounds.
+            Size = new System.Drawing.Size(260, 60);
+            this.groupBox.SetBounds(0, 0, 260, 60);
+            this.groupBox.Margin = Padding.Empty;
+            this.groupBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.comboBox.SetBounds(12, 24, 220, 20);
+            this.comboBox.SetBounds(12, 24, 236, 20);
             this.comboBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.comboBox.SelectedIndexChanged += OnSelectedIndexChanged;
-            this.groupBox.Dock = DockStyle.Fill;
             this.groupBox.Controls.Add(this.comboBox);
             Controls.Add(this.groupBox);
         }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using Ragnarok.Forms.Bindings;
@@ -23,19 +24,23 @@ namespace WhaleWatcher.View.Dialog
         {
             Text = "観戦";
 
-            var urlTextBox = new TextBox { Width = 440 };
-            var intervalUpDown = new NumericUpDown { Minimum = 1, Maximum = 3600, Width = 70, TextAlign = HorizontalAlignment.Right };
-            var autoEndCheckBox = new CheckBox { Text = "対局が終わったら観戦を終了する", AutoSize = true };
-            var panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Location = new Point(9, 226) };
-            panel.Controls.Add(NewLabel("棋譜URL"), 0, 0);
-            panel.Controls.Add(urlTextBox, 1, 0);
-            panel.Controls.Add(NewLabel("取得間隔(秒)"), 0, 1);
-            panel.Controls.Add(intervalUpDown, 1, 1);
-            panel.Controls.Add(autoEndCheckBox, 1, 2);
+            var urlTextBox = new TextBox { Location = new Point(90, 0), Width = 440 };
+            var intervalUpDown = new NumericUpDown { Location = new Point(90, 26), Width = 70, Minimum = 1, Maximum = 3600 };
+            var autoEndCheckBox = new CheckBox { Location = new Point(90, 52), AutoSize = true, Text = "対局が終わったら観戦を終了する" };
+            var panel = new Panel { Size = new Size(540, 76) };
+            panel.Controls.AddRange(new Control[]
+            {
+                NewLabel("棋譜URL", 3), urlTextBox, NewLabel("取得間隔(秒)", 29), intervalUpDown, autoEndCheckBox,
+            });
 
-            // The form grows by the panel's height; the OK/Cancel buttons are anchored to the bottom.
-            ClientSize = new Size(ClientSize.Width, ClientSize.Height + panel.PreferredSize.Height);
+            // Below the (already scaled) engine table, with the OK/Cancel buttons moved under it.
+            var table = Controls.OfType<TableLayoutPanel>().First();
+            panel.Location = new Point(table.Left, table.Bottom + 6);
             Controls.Add(panel);
+            var ok = (Button)AcceptButton;
+            var cancel = (Button)CancelButton;
+            ClientSize = new Size(ClientSize.Width, panel.Bottom + 12 + ok.Height + Padding.Bottom);
+            ok.Top = cancel.Top = panel.Bottom + 6;
 
             var bindings = new BindingsCollection(this);
             bindings.Add(urlTextBox, "Text", model, "KifuUrl");
@@ -43,9 +48,16 @@ namespace WhaleWatcher.View.Dialog
             bindings.Add(autoEndCheckBox, "Checked", model, "IsModeAutoEnd");
         }
 
-        private static Label NewLabel(string text)
+        protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            return new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left };
+            // Mono reports a close by the OK button as UserClosing too, which the base treats as
+            // Cancel (it would disconnect the chosen engines).
+            base.OnFormClosed(DialogResult == DialogResult.OK ? new FormClosedEventArgs(CloseReason.None) : e);
+        }
+
+        private static Label NewLabel(string text, int y)
+        {
+            return new Label { Text = text, AutoSize = true, Location = new Point(0, y) };
         }
     }
 }

@@ -58,7 +58,6 @@ namespace WhaleWatcher.View.Dialog
             this.showGameOverMessageCheckBox.Text = "対局結果をダイアログで表示する";
             this.showGameOverMessageCheckBox.UseVisualStyleBackColor = true;
             // okButton
-            this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.okButton.Location = new System.Drawing.Point(134, 242);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(80, 22);

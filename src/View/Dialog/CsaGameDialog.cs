@@ -66,6 +66,10 @@ namespace WhaleWatcher.View.Dialog
             }
         }
 
+        /// <remarks>
+        /// The OK button has no DialogResult of its own: under Mono setting it closes the dialog
+        /// before the check below could keep it open.
+        /// </remarks>
         private void ExecuteOK(object sender, ExecutedRelayEventArgs e)
         {
             if (this.processed)
@@ -77,13 +81,11 @@ namespace WhaleWatcher.View.Dialog
             if (!int.TryParse(ViewModel.ServerPortString, out port))
             {
                 DialogUtil.ShowError("ポート番号は数字で指定してください。");
-                DialogResult = DialogResult.None;
                 return;
             }
             if (Engine == null)
             {
                 DialogUtil.ShowError("思考エンジンの作成に失敗しました。" + Environment.NewLine + "他の思考エンジンを指定してください。");
-                DialogResult = DialogResult.None;
                 return;
             }
 

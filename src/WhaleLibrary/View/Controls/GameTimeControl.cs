@@ -28,7 +28,6 @@ namespace WhaleLibrary.View.Controls
         {
             Controls.Add(new Label { Text = text, AutoSize = true, Location = new Point(12, y + 3) });
             upDown.SetBounds(80, y, 70, 19);
-            upDown.TextAlign = HorizontalAlignment.Right;
             upDown.ValueChanged += OnUpDownChanged;
             Controls.Add(upDown);
             Controls.Add(new Label { Text = unit, AutoSize = true, Location = new Point(156, y + 3) });
