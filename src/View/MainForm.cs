@@ -265,9 +265,7 @@ namespace WhaleWatcher.View {
       base.OnDragDrop(e);
       var paths = e.Data.GetData(DataFormats.FileDrop) as string[];
       if (paths != null && paths.Any()) {
-        using (var sr = new StreamReader(paths[0], KifuObject.DefaultEncoding)) {
-          LibCommands.LoadKifu(sr);
-        }
+        LibCommands.LoadKifu(new StringReader(LibCommands.ReadKifuText(paths[0])));
       }
     }
 
@@ -505,7 +503,6 @@ namespace WhaleWatcher.View {
       // copyBoardAsKifToolStripMenuItem
       // 
       this.copyBoardAsKifToolStripMenuItem.Name = "copyBoardAsKifToolStripMenuItem";
-      this.copyBoardAsKifToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.B)));
       this.copyBoardAsKifToolStripMenuItem.Size = new System.Drawing.Size(258, 22);
       this.copyBoardAsKifToolStripMenuItem.Tag = "CopyBoardAsKif";
       this.copyBoardAsKifToolStripMenuItem.Text = "KIF/KI2形式で局面をコピー(&K)";
@@ -1004,7 +1001,6 @@ namespace WhaleWatcher.View {
       // 
       // autoPlayToolStripButton
       // 
-      this.autoPlayToolStripButton.CheckOnClick = true;
       this.autoPlayToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
       this.autoPlayToolStripButton.Image = global::WhaleWatcher.Properties.Resources.autoplay;
       this.autoPlayToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
@@ -1017,7 +1013,6 @@ namespace WhaleWatcher.View {
       // 
       // moveArrowToolStripButton
       // 
-      this.moveArrowToolStripButton.CheckOnClick = true;
       this.moveArrowToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
       this.moveArrowToolStripButton.Image = global::WhaleWatcher.Properties.Resources.move_arrow;
       this.moveArrowToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;

@@ -28,6 +28,18 @@ namespace WhaleWatcher.Tests
         private static MainForm mainForm;
         private static readonly List<string> messages = new List<string>();
 
+        /// <summary>
+        /// The test folder stands in for the installed program's folder, not the test host's
+        /// (Mono keeps the base folder in the domain's setup); the program's files go there.
+        /// </summary>
+        static ProgramFixture()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain)
+                .GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(ProgramFixture).Assembly.Location);
+        }
+
         public static MainForm MainForm
         {
             get { Start(); return mainForm; }
@@ -44,8 +56,8 @@ namespace WhaleWatcher.Tests
             {
                 if (mainForm != null) return;
 
-                // The test folder stands in for the installed program: settings start fresh and
-                // the image folders that the build makes beside the program exist.
+                // Settings start fresh and the image folders that the build makes beside the
+                // program exist.
                 File.Delete(Settings.FilePath);
                 foreach (var kind in new[] { "Piece", "Board", "PieceBox" })
                     Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Image", kind));
@@ -60,7 +72,7 @@ namespace WhaleWatcher.Tests
                     Global.Settings.SD_IsAutoShowGameInfo = false;
                     Global.Settings.SD_IsAutoShowKifuInfo = false;
                     Global.Settings.SD_IsAutoShowScoreGraph = false;
-                    mainForm = new MainForm(Global.MainViewModel);
+                    mainForm = new MainForm(Global.MainViewModel) { AutoSize = false };
                     AppMode.NextMode(null);
                     LibGlobal.FrameTimer.Start();
                     var answerTimer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -140,6 +152,36 @@ namespace WhaleWatcher.Tests
         }
 
         /// <summary>
+        /// Opens a modal dialog by the action, run later on the UI thread, and waits until it shows.
+        /// </summary>
+        public static T ShowModal<T>(Action open) where T : Form
+        {
+            MainForm.BeginInvoke(open);
+            T form = null;
+            Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)) != null),
+                typeof(T).Name + " did not open");
+            return form;
+        }
+
+        /// <summary>
+        /// A form's own (designer) field, e.g. one of its controls.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Waits until a message box whose text contains the part was answered; returns all texts seen.
+        /// </summary>
+        public static string WaitForMessage(string part, int seconds = 30)
+        {
+            var seen = new List<string>();
+            WaitFor(() => { seen.AddRange(TakeMessages()); return seen.Any(m => m.Contains(part)); }, seconds);
+            return string.Join("\n--\n", seen);
+        }
+
+        /// <summary>
         /// Takes the texts of the message boxes answered so far.
         /// </summary>
         public static List<string> TakeMessages()
@@ -150,6 +192,42 @@ namespace WhaleWatcher.Tests
                 messages.Clear();
                 return result;
             }
+        }
+
+        /// <summary>
+        /// Runs the command on the UI thread as its menu item does; it must be enabled.
+        /// </summary>
+        public static void Execute(Ragnarok.Forms.Input.ICommand command, object parameter = null)
+        {
+            OnUi(() =>
+            {
+                Assert.True(command.CanExecute(parameter), "the command is disabled");
+                command.Execute(parameter);
+            });
+        }
+
+        /// <summary>
+        /// Presses a key (with modifiers) in the form, as its key handling and menu shortcuts see it.
+        /// </summary>
+        public static bool PressKey(Form form, Keys keys)
+        {
+            return OnUi(() =>
+            {
+                var msg = Message.Create(form.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero);
+                return (bool)form.GetType().GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { msg, keys });
+            });
+        }
+
+        /// <summary>
+        /// Waits for an open form of the type that matches (a window a command opened).
+        /// </summary>
+        public static T WaitForForm<T>(Func<T, bool> match = null) where T : Form
+        {
+            T form = null;
+            Assert.True(WaitFor(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f))) != null, 10),
+                typeof(T).Name + " did not open");
+            return form;
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace WhaleLibrary.Command
         /// <summary>
         /// ファイルの文字コードを判定して読みます。UTF-8として読めなければShift_JISです。
         /// </summary>
-        private static string ReadKifuText(string path)
+        internal static string ReadKifuText(string path)
         {
             var bytes = File.ReadAllBytes(path);
             try
@@ -338,6 +338,7 @@ namespace WhaleLibrary.Command
             using (var dlg = new EngineListDialog(Global.EngineDataList))
             {
                 DialogUtil.SetCenterMouse(dlg);
+                DialogUtil.AdjustInDisplay(dlg);
                 dlg.ShowDialog(LibGlobal.MainWindow);
             }
         }
@@ -347,14 +348,11 @@ namespace WhaleLibrary.Command
         /// </summary>
         private static void ShowLogFile(string path, string title)
         {
-            var text = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
             var form = new Form { Text = title + " - " + path, Width = 800, Height = 500 };
-            var textBox = new TextBox
-            {
-                Dock = DockStyle.Fill, Multiline = true, ReadOnly = true,
-                ScrollBars = ScrollBars.Both, WordWrap = false, Text = text,
-            };
-            form.Controls.Add(textBox);
+            // A list of lines: Mono's TextBox takes about a minute to lay out a log of a megabyte.
+            var list = new ListBox { Dock = DockStyle.Fill, HorizontalScrollbar = true, IntegralHeight = false };
+            if (File.Exists(path)) list.Items.AddRange(File.ReadAllLines(path));
+            form.Controls.Add(list);
             form.Show(LibGlobal.MainWindow);
         }
 
