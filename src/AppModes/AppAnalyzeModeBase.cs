@@ -34,6 +34,7 @@ namespace WhaleWatcher.AppModes
 		private AnalyzeForm analyzeForm;
 		private bool analyzeStarted;
 		private bool[] stopList;
+		private bool[] restartList;
 		
 		/// <summary>
 		/// 単一モードか否かを取得します｡
@@ -91,6 +92,7 @@ namespace WhaleWatcher.AppModes
 			this.CurrBoard = new Board();
 			this.IsSingleMode = false;
 			this.stopList = new bool[engines.Count()];
+			this.restartList = new bool[engines.Count()];
 			// 探索エンジン一覧を作成
 			engines.ForEachWithIndex((engine, i) =>
 			{
@@ -386,6 +388,8 @@ namespace WhaleWatcher.AppModes
 				LibGlobal.AutoPlayManager.StopAndClearAutoPlay(true);
 				if (this.analyzeForm != null)
 				{
+					// Unhooked first: the form's HandleDestroyed would call NextMode again.
+					this.analyzeForm.HandleDestroyed -= analyzeForm_HandleDestroyed;
 					this.analyzeForm.Dispose();
 					this.analyzeForm = null;
 				}
@@ -451,6 +455,8 @@ namespace WhaleWatcher.AppModes
 			{
 				lock (this.stopList)
 				{
+					// A restart asked while a stop (e.g. the think limit's) is pending is done when it ends.
+					this.restartList[index] |= restart;
 					if (this.stopList[index])
 					{
 						return;
@@ -477,11 +483,11 @@ namespace WhaleWatcher.AppModes
 					// 'MultiPV' オプションを設定する
 					cengine.SendMultiPV(this.IsSingleMode ? this.MultiPVCount : 1);
 				}
-				if (restart)
+				if (restart || this.restartList[index])
 				{
 					engine.StartThinkInfinite(board, (_, e) => OnThinkEnd(index, e));
 				}
-				this.stopList[index] = false;
+				this.stopList[index] = this.restartList[index] = false;
 			}
 		}
 		

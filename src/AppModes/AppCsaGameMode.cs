@@ -473,7 +473,8 @@ namespace WhaleWatcher.AppModes
 					} else {
 						var result = ParseGameResult(literal);
 						if (result != GameResult.None) {
-							this.OnGameOver(this.EngineTurn, result, this.gameReason);
+							// The server's result is the engine's; OnGameOver takes the side to move's.
+							this.OnGameOver(this.CurrTurn, this.CurrTurn == this.EngineTurn ? result : result.Flip(), this.gameReason);
 						}
 					}
 				}

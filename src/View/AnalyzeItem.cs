@@ -58,7 +58,8 @@ namespace WhaleWatcher.View
 		}
 		public Move CurrMove
 		{
-			get { return Report.CurrMove ?? Report.PVMove; }
+			// The report's CurrMove is the engine's last searched move, often another line's head.
+			get { return Report.PVMove ?? Report.CurrMove; }
 		}
 		public string DepthText
 		{

@@ -60,6 +60,10 @@ namespace WhaleWatcher.Tests
                     Global.Settings.SD_IsAutoShowGameInfo = false;
                     Global.Settings.SD_IsAutoShowKifuInfo = false;
                     Global.Settings.SD_IsAutoShowScoreGraph = false;
+                    // Auto-play (analyze, watch) waits tenths of seconds instead of seconds and replays short lines.
+                    Global.Settings.SD_AutoPlayInterval = Global.Settings.SD_AutoPlayMoveInterval = TimeSpan.FromSeconds(0.2);
+                    Global.Settings.SD_AutoPlayBeginningInterval = Global.Settings.SD_AutoPlayEndingInterval = TimeSpan.FromSeconds(0.2);
+                    Global.Settings.SD_AutoPlayMinimumMoveCount = 2;
                     mainForm = new MainForm(Global.MainViewModel) { AutoSize = false };
                     AppMode.NextMode(null);
                     LibGlobal.FrameTimer.Start();

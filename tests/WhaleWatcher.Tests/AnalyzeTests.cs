@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Linq;
+using System.Windows.Forms;
+using Ragnarok.Shogi;
+using WhaleLibrary;
+using WhaleLibrary.Command;
+using WhaleWatcher.AppModes;
+using WhaleWatcher.Model;
+using WhaleWatcher.Usi;
+using WhaleWatcher.View;
+using Xunit;
+
+namespace WhaleWatcher.Tests
+{
+    public class AnalyzeTests
+    {
+        /// <summary>The lines the analyze window lists.</summary>
+        public static AnalyzeItem[] Items()
+        {
+            var form = Application.OpenForms.OfType<AnalyzeForm>().SingleOrDefault();
+            var grid = form?.Controls.Find("thinkReportGrid", true).OfType<DataGridView>().Single();
+            return grid?.DataSource as AnalyzeItem[] ?? new AnalyzeItem[0];
+        }
+
+        /// <summary>Analyzes the initial position with one engine and waits for its lines.</summary>
+        private static void StartAnalyze(int multiPV)
+        {
+            ProgramFixture.Reset();
+            var engine = UsiEngineHolder.Create(ProgramFixture.EngineData, "analyze");
+            ProgramFixture.OnUi(() =>
+            {
+                Global.Settings.AS_AnalyzeMultiPVCount = multiPV;
+                AppAnalyzeMode.GotoAnalyzeMode(new[] { engine });
+            });
+            Assert.True(ProgramFixture.WaitFor(() => Items().Length == multiPV && Items().All(i => i.CurrMove.BWType == BWType.Black)));
+
+            // The think limit: depth 6 (the analyze window's combo box and number box).
+            ProgramFixture.OnUi(() =>
+            {
+                var form = Application.OpenForms.OfType<AnalyzeForm>().Single();
+                ((ComboBox)form.Controls.Find("limitsComboBox", true)[0]).SelectedValue = ThinkLimitType.Depth;
+                ((NumericUpDown)form.Controls.Find("limitsNumericUpDown", true)[0]).Value = 6;
+            });
+        }
+
+        [Fact]
+        public void AnalyzeWindowListsLinesForTheBoardAsItChangesAndClosingEndsTheMode()
+        {
+            StartAnalyze(2);
+            var first = ProgramFixture.OnUi(() => Items()[0]);
+            Assert.NotEmpty(first.DepthText);
+            Assert.NotEmpty(first.NodesText);
+            Assert.NotEmpty(first.NpsText);
+            Assert.NotEmpty(first.ScoreText);
+            // The candidate column (double-click plays it) shows each line's first move.
+            Assert.All(ProgramFixture.OnUi(() => Items()), i => Assert.Equal(i.PVSeq[0], i.CurrMove));
+
+            ProgramFixture.OnUi(() => LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove("7g7f")));
+            Assert.True(ProgramFixture.WaitFor(() => Items().Length == 2 && Items().All(i => i.CurrMove.BWType == BWType.White), 10),
+                ProgramFixture.OnUi(() => string.Join(";", Items().Select(i => i.Report.Depth + " " + i.CurrMove))));
+            Thread.Sleep(1500);
+            Assert.All(ProgramFixture.OnUi(() => Items()), i => Assert.InRange(int.Parse(i.Report.Depth), 6, 9));
+
+            ProgramFixture.OnUi(() => Application.OpenForms.OfType<AnalyzeForm>().Single().Close());
+            Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None));
+            Assert.True(ProgramFixture.OnUi(() => AppMode.Current.IsModeStarted && !AppMode.Current.IsDisposed));
+        }
+
+        [Fact]
+        public void ArrowsShowTheCandidatesAndAutoPlayReplaysEachLine()
+        {
+            StartAnalyze(2);
+            var element = ProgramFixture.MainForm.ShogiElement;
+            Assert.True(ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.CanExecute() && LibCommands.ToggleAutoPlay.CanExecute()));
+            ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.Execute());
+            Assert.True(ProgramFixture.WaitFor(() => element.MoveArrowList != null &&
+                element.MoveArrowList.Select(a => a?.Move).SequenceEqual(Items().Select(i => i.PVSeq[0]))), "no arrows");
+
+            // Every line long enough to replay (MultiPV 1 and 2 mostly) is replayed in turn on the main board.
+            var replayed = new HashSet<string>();
+            ProgramFixture.OnUi(() => LibCommands.ToggleAutoPlay.Execute());
+            Assert.True(ProgramFixture.WaitFor(() =>
+            {
+                if (LibGlobal.AutoPlayManager.IsPlaying && element.Board.MoveCount > 0)
+                    replayed.Add(element.Board.MoveList[0].ToSfen());
+                var lines = Items().Where(i => i.PVSeq.Count >= Global.Settings.SD_AutoPlayMinimumMoveCount).ToList();
+                return lines.Any() && lines.All(i => replayed.Contains(i.PVSeq[0].ToSfen()));
+            }, 10), "replayed: " + string.Join(" ", replayed));
+            ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.Execute());
+            ProgramFixture.OnUi(() => AppMode.NextMode(null));
+            Assert.Equal(0, ProgramFixture.OnUi(() => element.Board.MoveCount));
+        }
+    }
+}
