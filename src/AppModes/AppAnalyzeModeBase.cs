@@ -104,7 +104,9 @@ namespace WhaleWatcher.AppModes
 				var cengine = engine as UsiComputerEngine;
 				if (cengine != null)
 				{
-					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportChangedEventArgs>((_, __) => engine_ThinkReportChanged(i, __));
+					// The index into EngineList, which leaves out the none engines.
+					var index = this.EngineList.Count;
+					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportChangedEventArgs>((_, __) => engine_ThinkReportChanged(index, __));
 					cengine.Disconnected += new EventHandler(engine_Disconnected);
 					this.EngineList.Add(cengine);
 				}

@@ -162,9 +162,9 @@ namespace WhaleWatcher.AppModes
 					DialogUtil.Show("この対局はすでに終了しています。");
 					if (IsModeAutoEnd)
 					{
-						StopMode();
+						AppMode.NextMode(null);
 					}
-				}, false);
+				}, true); // async: NextMode joins this thread
 				return true;
 			}
 			UpdateBoard(nodeTree.Board, true);

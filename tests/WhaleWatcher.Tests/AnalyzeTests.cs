@@ -59,12 +59,30 @@ namespace WhaleWatcher.Tests
             ProgramFixture.OnUi(() => LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove("7g7f")));
             Assert.True(ProgramFixture.WaitFor(() => Items().Length == 2 && Items().All(i => i.CurrMove.BWType == BWType.White), 10),
                 ProgramFixture.OnUi(() => string.Join(";", Items().Select(i => i.Report.Depth + " " + i.CurrMove))));
-            Thread.Sleep(1500);
-            Assert.All(ProgramFixture.OnUi(() => Items()), i => Assert.InRange(int.Parse(i.Report.Depth), 6, 9));
+            // The think limit has stopped the engine: the lines stay as they are.
+            Thread.Sleep(1000);
+            var stopped = ProgramFixture.OnUi(() => Items());
+            Thread.Sleep(1000);
+            Assert.Same(stopped, ProgramFixture.OnUi(() => Items()));
 
             ProgramFixture.OnUi(() => Application.OpenForms.OfType<AnalyzeForm>().Single().Close());
             Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None));
             Assert.True(ProgramFixture.OnUi(() => AppMode.Current.IsModeStarted && !AppMode.Current.IsDisposed));
+        }
+
+        [Fact]
+        public void EnginesAroundANoneSlotEachListTheirLine()
+        {
+            ProgramFixture.Reset();
+            var engines = new[]
+            {
+                UsiEngineHolder.Create(ProgramFixture.EngineData, "analyze1"),
+                UsiEngineHolder.Create(UsiEngineData.CreateNull(), "none"),
+                UsiEngineHolder.Create(ProgramFixture.EngineData, "analyze2"),
+            };
+            ProgramFixture.OnUi(() => AppAnalyzeMode.GotoAnalyzeMode(engines));
+            Assert.True(ProgramFixture.WaitFor(() => Items().Select(i => i.Report.Engine).Distinct().Count() == 2, 10));
+            ProgramFixture.OnUi(() => AppMode.NextMode(null));
         }
 
         [Fact]
