@@ -1,11 +1,12 @@
 using System.Collections.Generic;
-using System.Threading;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Ragnarok.Shogi;
 using WhaleLibrary;
 using WhaleLibrary.Command;
 using WhaleWatcher.AppModes;
+using WhaleWatcher.Command;
 using WhaleWatcher.Model;
 using WhaleWatcher.Usi;
 using WhaleWatcher.View;
@@ -19,11 +20,10 @@ namespace WhaleWatcher.Tests
         public static AnalyzeItem[] Items()
         {
             var form = Application.OpenForms.OfType<AnalyzeForm>().SingleOrDefault();
-            var grid = form?.Controls.Find("thinkReportGrid", true).OfType<DataGridView>().Single();
-            return grid?.DataSource as AnalyzeItem[] ?? new AnalyzeItem[0];
+            return (form == null ? null : ProgramFixture.Field<DataGridView>(form, "thinkReportGrid").DataSource as AnalyzeItem[]) ?? new AnalyzeItem[0];
         }
 
-        /// <summary>Analyzes the initial position with one engine and waits for its lines.</summary>
+        /// <summary>Analyzes the initial position with one engine, waits for its lines, then sets the think limit.</summary>
         private static void StartAnalyze(int multiPV)
         {
             ProgramFixture.Reset();
@@ -35,12 +35,12 @@ namespace WhaleWatcher.Tests
             });
             Assert.True(ProgramFixture.WaitFor(() => Items().Length == multiPV && Items().All(i => i.CurrMove.BWType == BWType.Black)));
 
-            // The think limit: depth 6 (the analyze window's combo box and number box).
+            // Depth 6, through the window's combo box and number box.
             ProgramFixture.OnUi(() =>
             {
                 var form = Application.OpenForms.OfType<AnalyzeForm>().Single();
-                ((ComboBox)form.Controls.Find("limitsComboBox", true)[0]).SelectedValue = ThinkLimitType.Depth;
-                ((NumericUpDown)form.Controls.Find("limitsNumericUpDown", true)[0]).Value = 6;
+                ProgramFixture.Field<ComboBox>(form, "limitsComboBox").SelectedValue = ThinkLimitType.Depth;
+                ProgramFixture.Field<NumericUpDown>(form, "limitsNumericUpDown").Value = 6;
             });
         }
 
@@ -59,6 +59,7 @@ namespace WhaleWatcher.Tests
             ProgramFixture.OnUi(() => LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove("7g7f")));
             Assert.True(ProgramFixture.WaitFor(() => Items().Length == 2 && Items().All(i => i.CurrMove.BWType == BWType.White), 10),
                 ProgramFixture.OnUi(() => string.Join(";", Items().Select(i => i.Report.Depth + " " + i.CurrMove))));
+
             // The think limit has stopped the engine: the lines stay as they are.
             Thread.Sleep(1000);
             var stopped = ProgramFixture.OnUi(() => Items());
@@ -90,14 +91,15 @@ namespace WhaleWatcher.Tests
         {
             StartAnalyze(2);
             var element = ProgramFixture.MainForm.ShogiElement;
-            Assert.True(ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.CanExecute() && LibCommands.ToggleAutoPlay.CanExecute()));
-            ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.Execute());
+            ProgramFixture.OnUi(() => LibGlobal.MainBoardModel.IsUseArrowVisible = false);
+            Assert.Null(ProgramFixture.OnUi(() => element.MoveArrowList));
+            ProgramFixture.Execute(LibCommands.ToggleMoveArrow);
             Assert.True(ProgramFixture.WaitFor(() => element.MoveArrowList != null &&
                 element.MoveArrowList.Select(a => a?.Move).SequenceEqual(Items().Select(i => i.PVSeq[0]))), "no arrows");
 
-            // Every line long enough to replay (MultiPV 1 and 2 mostly) is replayed in turn on the main board.
+            // Every line long enough to replay (mostly MultiPV 1 and 2) is replayed in turn on the main board.
             var replayed = new HashSet<string>();
-            ProgramFixture.OnUi(() => LibCommands.ToggleAutoPlay.Execute());
+            ProgramFixture.Execute(LibCommands.ToggleAutoPlay);
             Assert.True(ProgramFixture.WaitFor(() =>
             {
                 if (LibGlobal.AutoPlayManager.IsPlaying && element.Board.MoveCount > 0)
@@ -105,9 +107,13 @@ namespace WhaleWatcher.Tests
                 var lines = Items().Where(i => i.PVSeq.Count >= Global.Settings.SD_AutoPlayMinimumMoveCount).ToList();
                 return lines.Any() && lines.All(i => replayed.Contains(i.PVSeq[0].ToSfen()));
             }, 10), "replayed: " + string.Join(" ", replayed));
-            ProgramFixture.OnUi(() => LibCommands.ToggleMoveArrow.Execute());
-            ProgramFixture.OnUi(() => AppMode.NextMode(null));
-            Assert.Equal(0, ProgramFixture.OnUi(() => element.Board.MoveCount));
+
+            // Toggled off, the replay stops and the board is the tree's again; then interrupt ends the mode.
+            ProgramFixture.Execute(LibCommands.ToggleAutoPlay);
+            Assert.True(ProgramFixture.WaitFor(() => !LibGlobal.AutoPlayManager.IsPlaying && element.Board.MoveCount == 0, 5));
+            ProgramFixture.Execute(LibCommands.ToggleMoveArrow);
+            ProgramFixture.Execute(Commands.Interrupt);
+            Assert.Equal(AppModeType.None, ProgramFixture.OnUi(() => AppMode.CurrentType));
         }
     }
 }

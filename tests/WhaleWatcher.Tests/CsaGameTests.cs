@@ -10,6 +10,7 @@ using Ragnarok.Shogi;
 using WhaleLibrary;
 using WhaleLibrary.Command;
 using WhaleWatcher.AppModes;
+using WhaleWatcher.Command;
 using WhaleWatcher.Model;
 using WhaleWatcher.Usi;
 using WhaleWatcher.View;
@@ -131,7 +132,7 @@ namespace WhaleWatcher.Tests
                                  moves.Take(3).Select(m => m.ToCsa()));
                     Assert.Equal(SpecialMoveType.Resign, moves[3].SpecialMoveType);
                     Assert.Equal(BWType.White, moves[3].BWType);
-                    Assert.Contains(ProgramFixture.TakeMessages(), m => m.Contains("後手が投了したため先手の勝ち"));
+                    Assert.Contains("後手が投了したため先手の勝ち", ProgramFixture.WaitForMessage("投了"));
                 }
             }
         }
@@ -149,13 +150,11 @@ namespace WhaleWatcher.Tests
                     Global.Settings.CD_FloodgateServerPortString = server.Port.ToString();
                     Global.Settings.CD_FloodgateLoginName = "flood";
                     Global.Settings.CD_FloodgatePassword = "secret";
-                    LibCommands.OpenDebugWindow.Execute();
-                    ProgramFixture.MainForm.BeginInvoke((Action)(() => Command.Commands.OpenFloodgateGameDialog.Execute()));
                 });
-                Assert.True(ProgramFixture.WaitFor(() => Application.OpenForms.OfType<CsaGameDialog>().Any()));
+                ProgramFixture.Execute(LibCommands.OpenDebugWindow);
+                var dialog = ProgramFixture.ShowModal<CsaGameDialog>(() => Commands.OpenFloodgateGameDialog.Execute());
                 ProgramFixture.OnUi(() =>
                 {
-                    var dialog = Application.OpenForms.OfType<CsaGameDialog>().Single();
                     Assert.Same(Global.Settings.CD_FloodgateConnectData, dialog.ViewModel.ConnectData);
                     dialog.AcceptButton.PerformClick();
                 });
@@ -163,14 +162,15 @@ namespace WhaleWatcher.Tests
                 Assert.True(ProgramFixture.WaitFor(() => server.Logged("LOGIN:flood OK")), "the program did not log in");
                 Assert.Equal(AppModeType.CsaGame, ProgramFixture.OnUi(() => AppMode.CurrentType));
                 Assert.True(ProgramFixture.WaitFor(() => Application.OpenForms.OfType<CsaWaitDialog>().Any(d => d.DialogText == "対局待ち中")));
-                var debugText = ProgramFixture.OnUi(() => Application.OpenForms.OfType<DebugForm>().Single().Controls.Find("textBox", true)[0].Text);
+                var debugForm = ProgramFixture.WaitForForm<DebugForm>();
+                var debugText = ProgramFixture.OnUi(() => ProgramFixture.Field<TextBox>(debugForm, "textBox").Text);
                 Assert.Contains("CSA< LOGIN flood ********", debugText);
                 Assert.Contains("CSA> LOGIN:flood OK", debugText);
                 Assert.DoesNotContain("secret", debugText);
 
-                ProgramFixture.OnUi(() => Command.Commands.Interrupt.Execute());
+                ProgramFixture.Execute(Commands.Interrupt);
                 Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None && !Application.OpenForms.OfType<CsaWaitDialog>().Any()));
-                ProgramFixture.OnUi(() => Application.OpenForms.OfType<DebugForm>().Single().Close());
+                ProgramFixture.OnUi(() => debugForm.Close());
             }
         }
     }

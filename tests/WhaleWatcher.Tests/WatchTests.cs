@@ -77,21 +77,21 @@ namespace WhaleWatcher.Tests
             {
                 StartWatch(server);
                 Assert.Equal(AppModeType.Watch, ProgramFixture.OnUi(() => AppMode.CurrentType));
-                Assert.True(ProgramFixture.WaitFor(() => LibGlobal.NodeTree.MoveCount == 2 &&
+                Assert.True(ProgramFixture.WaitFor(() => ProgramFixture.MainForm.ShogiElement.Board.MoveCount == 2 &&
                     AnalyzeTests.Items().Any() && AnalyzeTests.Items().All(i => i.CurrMove.BWType == BWType.Black)), "first kifu");
                 Assert.Equal("Sente", ProgramFixture.OnUi(() => LibGlobal.MainBoardModel.BlackPlayerName));
 
                 server.Text = Kif(4);
                 Assert.True(ProgramFixture.WaitFor(() => LibGlobal.NodeTree.NodeListCount == 5, 10), "new moves");
-                ProgramFixture.OnUi(() => Command.Commands.Interrupt.Execute());
+                ProgramFixture.Execute(Command.Commands.Interrupt);
                 Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None, 10), "interrupt");
 
                 // A game that has already ended: the message, and the mode ends.
                 ProgramFixture.TakeMessages();
                 server.Text = Kif(5);
                 StartWatch(server);
+                Assert.Contains("この対局はすでに終了しています。", ProgramFixture.WaitForMessage("この対局はすでに終了しています。"));
                 Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None), "the ended game");
-                Assert.Contains(ProgramFixture.TakeMessages(), m => m.Contains("この対局はすでに終了しています。"));
             }
         }
     }
