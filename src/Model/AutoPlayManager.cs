@@ -246,7 +246,9 @@ namespace WhaleWatcher.Model
         /// <summary>自動再生を開始する。(バックグラウンドスレッドから実行可)</summary>
         private void BeginAutoPlay()
         {
-            FormsUtil.UIProcess(() => BeginAutoPlayUI(), false);
+            // Asynchronous: the 200 ms timer must not hold a pool thread while the UI thread is
+            // busy (watch mode reads its first kifu on it), or the pool runs dry.
+            FormsUtil.UIProcess(() => BeginAutoPlayUI(), true);
         }
 
         /// <summary>自動再生を開始する。(UIスレッドから実行)</summary>
