@@ -77,7 +77,6 @@ namespace WhaleWatcher.Tests
             public Client(TcpClient tcp)
             {
                 this.tcp = tcp;
-                tcp.ReceiveTimeout = 30000;
                 reader = new StreamReader(tcp.GetStream(), new UTF8Encoding(false));
             }
 
@@ -87,13 +86,16 @@ namespace WhaleWatcher.Tests
                 tcp.GetStream().Write(bytes, 0, bytes.Length);
             }
 
-            /// <summary>Reads lines until one starts with the prefix and returns it.</summary>
+            /// <summary>Reads lines until one starts with the prefix and returns it; fails at the game's end or after 30 s.</summary>
             public string ReadUntil(string prefix)
             {
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                    if (line.StartsWith(prefix)) return line;
-                throw new EndOfStreamException(prefix);
+                while (true)
+                {
+                    var read = reader.ReadLineAsync();
+                    if (!read.Wait(TimeSpan.FromSeconds(30)) || read.Result == null || read.Result.StartsWith("#"))
+                        throw new InvalidOperationException("waiting for " + prefix + ": " + (read.IsCompleted ? read.Result : "nothing"));
+                    if (read.Result.StartsWith(prefix)) return read.Result;
+                }
             }
 
             public void Dispose()
