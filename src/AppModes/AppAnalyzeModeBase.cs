@@ -485,7 +485,7 @@ namespace WhaleWatcher.AppModes
 					// 'MultiPV' オプションを設定する
 					cengine.SendMultiPV(this.IsSingleMode ? this.MultiPVCount : 1);
 				}
-				if (restart || this.restartList[index])
+				if (this.restartList[index])
 				{
 					engine.StartThinkInfinite(board, (_, e) => OnThinkEnd(index, e));
 				}
