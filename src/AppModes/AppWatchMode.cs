@@ -330,7 +330,7 @@ namespace WhaleWatcher.AppModes
 			{
 				if (this.IsModeAutoEnd)
 				{
-					StopMode();
+					AppMode.NextMode(null);
 				}
 				return;
 			}

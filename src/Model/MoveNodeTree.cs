@@ -192,12 +192,50 @@ namespace WhaleWatcher.Model
                     CurrNode = node;
                     NodeList = CreateNodeList();
                 }
-                ViewBoard = node.Board.Clone();
+                // A view that already shows the position is kept, so a play running on it goes on.
+                if (!Board.BoardEquals(ViewBoard, node.Board))
+                    SetOwnViewBoard(node.Board.Clone());
             }
             if (move != null)
                 BoardPieceChanged.SafeRaiseEvent(this, new BoardChangedEventArgs(move));
             else
                 BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        private Board ownViewBoard;
+
+        /// <summary>
+        /// Shows a copy of the current position; moves done on it are followed.
+        /// </summary>
+        private void SetOwnViewBoard(Board board)
+        {
+            if (ownViewBoard != null)
+                ownViewBoard.BoardChanged -= OnViewBoardMoved;
+            ownViewBoard = board;
+            board.BoardChanged += OnViewBoardMoved;
+            ViewBoard = board;
+        }
+
+        /// <summary>
+        /// A move done or taken back on the tree's own view (a replay of the kifu's moves) takes the
+        /// current node along the line shown.
+        /// </summary>
+        private void OnViewBoardMoved(object sender, EventArgs e)
+        {
+            var view = (Board)sender;
+            using (LazyLock())
+            {
+                lock (SyncRoot)
+                {
+                    var node = new[] { CurrNode.NextNode, CurrNode.PrevNode }
+                        .FirstOrDefault(c => c != null && Board.BoardEquals(c.Board, view));
+                    if (view != ViewBoard || node == null)
+                        return;
+                    CurrNode = node;
+                }
+            }
+            ViewBoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
+            BoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -367,9 +405,15 @@ namespace WhaleWatcher.Model
             MoveTo(node, null);
         }
 
+        /// <summary>
+        /// 表示局面を変えます。現局面そのものは写しで表示します。
+        /// </summary>
         public void SetViewBoard(Board board)
         {
-            ViewBoard = board;
+            if (board == Board)
+                SetOwnViewBoard(board.Clone());
+            else
+                ViewBoard = board;
         }
 
         public void UpdateGraph()

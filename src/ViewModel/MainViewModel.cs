@@ -501,7 +501,7 @@ namespace WhaleWatcher.ViewModel
             {
                 // A move the tree does not take is undone on screen.
                 if (NodeTree.DoMove(e.Move) == null)
-                    ViewBoard = NodeTree.Board.Clone();
+                    NodeTree.SetViewBoard(NodeTree.Board);
             };
             element.BoardEdited += (_, __) => NodeTree.ResetBoard(element.Board.Clone());
         }

@@ -81,10 +81,17 @@ namespace WhaleWatcher.Tests
                     AnalyzeTests.Items().Any() && AnalyzeTests.Items().All(i => i.CurrMove.BWType == BWType.Black)), "first kifu");
                 Assert.Equal("Sente", ProgramFixture.OnUi(() => LibGlobal.MainBoardModel.BlackPlayerName));
 
-                server.Text = Kif(4);
-                Assert.True(ProgramFixture.WaitFor(() => LibGlobal.NodeTree.NodeListCount == 5, 10), "new moves");
-                ProgramFixture.Execute(Command.Commands.Interrupt);
-                Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None, 10), "interrupt");
+                // New moves are played onto the board, the current move follows and they are analyzed.
+                server.Text = Kif(3);
+                Assert.True(ProgramFixture.WaitFor(() => LibGlobal.NodeTree.NodeListCount == 4 &&
+                    ProgramFixture.MainForm.ShogiElement.Board.MoveCount == 3 && LibGlobal.NodeTree.MoveCount == 3 &&
+                    !LibGlobal.AutoPlayManager.IsPlaying, 20), "new moves");
+                Assert.True(ProgramFixture.WaitFor(() => AnalyzeTests.Items().Any() &&
+                    AnalyzeTests.Items().All(i => i.CurrMove.BWType == BWType.White)), "analyzed");
+                // The game ends while watched: the last moves are played and the mode ends.
+                server.Text = Kif(5);
+                Assert.True(ProgramFixture.WaitFor(() => AppMode.CurrentType == AppModeType.None, 20), "end of game");
+                Assert.True(ProgramFixture.OnUi(() => LibGlobal.NodeTree.CurrNode.Move.IsSpecialMove));
 
                 // A game that has already ended: the message, and the mode ends.
                 ProgramFixture.TakeMessages();

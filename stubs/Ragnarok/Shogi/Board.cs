@@ -92,6 +92,16 @@ namespace Ragnarok.Shogi
         /// <summary>
         /// Takes back the last move (special moves included); null when there is none.
         /// </summary>
+        /// <summary>
+        /// Raised after a move is done, undone or redone on this board.
+        /// </summary>
+        public event EventHandler BoardChanged;
+
+        private void OnBoardChanged()
+        {
+            BoardChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         public Move Undo()
         {
             if (undoList.Count == 0) return null;
@@ -104,6 +114,7 @@ namespace Ragnarok.Shogi
                 MoveCount--;
             }
             redoList.Add(move);
+            OnBoardChanged();
             return move;
         }
 
@@ -119,6 +130,7 @@ namespace Ragnarok.Shogi
                 MoveCount++;
             }
             undoList.Add(move);
+            OnBoardChanged();
             return move;
         }
 

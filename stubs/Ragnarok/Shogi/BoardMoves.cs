@@ -240,6 +240,7 @@ namespace Ragnarok.Shogi
             }
             undoList.Add(done);
             redoList.Clear();
+            OnBoardChanged();
             return true;
         }
     }

@@ -71,7 +71,11 @@ namespace Ragnarok.Forms.Shogi
         public bool IsUseEffect { get; set; }
         /// <summary>Wait one Interval after the last move too.</summary>
         public bool IsWaitForLastMove { get; set; }
-        public bool IsImportant { get; set; }
+        /// <summary>
+        /// A play on the board itself (its undo/redo history, a kifu's next moves) is important;
+        /// a play on a copy (an engine's line) is not.
+        /// </summary>
+        public bool IsImportant { get { return !IsCloneBoard; } }
         public Func<IEnumerable<bool>> UpdateEnumeratorFactory { get; set; }
 
         /// <summary>Raised once when the play ends or is stopped.</summary>
