@@ -1,5 +1,3 @@
-using System;
-using Ragnarok;
 using Ragnarok.Extra.Effect;
 
 namespace WhaleLibrary.Effects
@@ -19,10 +17,7 @@ namespace WhaleLibrary.Effects
         public static void PreLoadEffects()
         {
             foreach (var name in new[] { GameOver, Resign, Castle })
-            {
-                if (EffectLoader.Load(name, null) == null)
-                    Log.Error("{0}: エフェクトを読み込めません。", name);
-            }
+                EffectLoader.Load(name, null);
         }
     }
 }
