@@ -162,6 +162,8 @@ namespace WhaleWatcher.Tests
                 });
 
                 Assert.True(ProgramFixture.WaitFor(() => server.Logged("LOGIN:flood OK")), "the program did not log in");
+                // OK saved the floodgate connect data.
+                Assert.Equal("flood", ProgramFixture.OnUi(() => Settings.Load().CD_FloodgateLoginName));
                 Assert.Equal(AppModeType.CsaGame, ProgramFixture.OnUi(() => AppMode.CurrentType));
                 Assert.True(ProgramFixture.WaitFor(() => Application.OpenForms.OfType<CsaWaitDialog>().Any(d => d.DialogText == "対局待ち中")));
                 var debugForm = ProgramFixture.WaitForForm<DebugForm>();
