@@ -111,17 +111,21 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
-        public void GameDialogRefusesEngineThatCannotStartAndStaysOpen()
+        public void GameDialogRefusesNoTimeAndAnEngineThatCannotStartAndStaysOpen()
         {
             Reset();
             var missing = UsiEngineData.CreateEngine(UsiConnectData.CreateExe("/nonexistent/engine"));
             missing.Name = "missing";
             OnUi(() => Global.EngineDataList.Add(missing));
+            OnUi(() => Global.Settings.GM_TimeData = new UsiTimeData());
             try
             {
                 var dlg = ShowModal<NormalGameDialog>(() => CommandUtil.ExecuteCommand(Commands.OpenNormalGameDialog));
+                OnUi(() => Field<Button>(dlg, "okButton").PerformClick());
+                Assert.Contains("持ち時間は0に設定できません。", WaitForMessage("持ち時間"));
                 OnUi(() =>
                 {
+                    Global.Settings.GM_TimeData = new UsiTimeData { Byoyomi = TimeSpan.FromSeconds(1) };
                     Field<EngineSelectControl>(dlg, "whiteEngineControl").SelectedEngineData = missing;
                     Field<Button>(dlg, "okButton").PerformClick();
                 });
