@@ -121,21 +121,22 @@ namespace WhaleLibrary.Command
         /// </summary>
         public static void LoadKifu(TextReader reader)
         {
-            try
+            Run(() =>
             {
                 var kifu = KifuReader.Load(reader);
                 LibGlobal.NodeTree.LoadKifu(kifu);
 
-                string name;
+                // The reader gives every kifu both names, empty when the kifu has none.
                 var model = LibGlobal.MainBoardModel;
-                model.BlackPlayerName = kifu.Header.TryGetValue(KifuHeaderType.BlackPlayerName, out name) ? name : "先手";
-                model.WhitePlayerName = kifu.Header.TryGetValue(KifuHeaderType.WhitePlayerName, out name) ? name : "後手";
-            }
-            catch (Exception ex)
-            {
-                Util.ThrowIfFatal(ex);
-                DialogUtil.ShowError(ex, "棋譜の読み込みに失敗しました。");
-            }
+                model.BlackPlayerName = NameOrDefault(kifu, KifuHeaderType.BlackPlayerName, "先手");
+                model.WhitePlayerName = NameOrDefault(kifu, KifuHeaderType.WhitePlayerName, "後手");
+            }, "棋譜の読み込みに失敗しました。");
+        }
+
+        private static string NameOrDefault(KifuObject kifu, KifuHeaderType type, string defaultName)
+        {
+            string name;
+            return kifu.Header.TryGetValue(type, out name) && !string.IsNullOrEmpty(name) ? name : defaultName;
         }
 
         /// <summary>
