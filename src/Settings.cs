@@ -38,7 +38,7 @@ namespace WhaleWatcher
         public static Settings Load()
         {
             var settings = new Settings();
-            settings.Reload();
+            settings.Read();
             return settings;
         }
 
@@ -59,9 +59,18 @@ namespace WhaleWatcher
         /// <summary>
         /// 設定をファイルから読み直します。
         /// </summary>
+        /// <remarks>
+        /// The AS settings stay: they belong to the open windows, whose places are bound to them.
+        /// </remarks>
         public void Reload()
         {
-            Reset();
+            var saved = Load();
+            foreach (var prop in Properties.Where(p => !p.Name.StartsWith("AS_")))
+                prop.SetValue(this, prop.GetValue(saved));
+        }
+
+        private void Read()
+        {
             if (!File.Exists(FilePath)) return;
 
             try

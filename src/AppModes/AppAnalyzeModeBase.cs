@@ -83,7 +83,7 @@ namespace WhaleWatcher.AppModes
 		
 		protected AppAnalyzeModeBase(AppModeType mode, IEnumerable<UsiEngine> engines) : base(mode)
 		{
-			if (engines == null || !engines.Any())
+			if (engines == null || engines.All(e => e is UsiNullEngine))
 			{
 				throw new WhaleWatcherException("検討用のエンジンが正しくありません。");
 			}

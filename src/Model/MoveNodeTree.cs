@@ -175,13 +175,13 @@ namespace WhaleWatcher.Model
             {
                 RootNode = root;
             }
-            MoveTo(root, null);
+            MoveTo(root, null, true);
         }
 
         /// <summary>
         /// 現局面をnodeにし、そこまでの手順を選びます。moveがあれば手が指されたことを通知します。
         /// </summary>
-        private void MoveTo(MoveNode node, Move move)
+        private void MoveTo(MoveNode node, Move move, bool isNewStart = false)
         {
             using (LazyLock())
             {
@@ -192,9 +192,12 @@ namespace WhaleWatcher.Model
                     CurrNode = node;
                     NodeList = CreateNodeList();
                 }
-                // A view that already shows the position is kept, so a play running on it goes on.
-                if (!Board.BoardEquals(ViewBoard, node.Board))
+                // A view that already shows the position is kept, so a play running on it goes on;
+                // a new start gets its own view, without the moves of the old one.
+                if (isNewStart || !Board.BoardEquals(ViewBoard, node.Board))
                     SetOwnViewBoard(node.Board.Clone());
+                else
+                    ViewBoardChanged.SafeRaiseEvent(this, EventArgs.Empty);
             }
             if (move != null)
                 BoardPieceChanged.SafeRaiseEvent(this, new BoardChangedEventArgs(move));

@@ -8,11 +8,12 @@ namespace Ragnarok
     public static class Util
     {
         /// <summary>
-        /// Rethrows exceptions that must not be swallowed (out of memory, stack overflow, thread abort, ...).
+        /// Rethrows exceptions that must not be swallowed (stack overflow, thread abort, ...).
         /// </summary>
         public static void ThrowIfFatal(Exception ex)
         {
-            if (ex is OutOfMemoryException || ex is StackOverflowException || ex is ThreadAbortException ||
+            // OutOfMemoryException is not among them: GDI+ throws it for a file that is no image.
+            if (ex is StackOverflowException || ex is ThreadAbortException ||
                 ex is AccessViolationException || ex is AppDomainUnloadedException || ex is BadImageFormatException)
             {
                 ExceptionDispatchInfo.Capture(ex).Throw();

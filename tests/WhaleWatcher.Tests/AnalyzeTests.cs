@@ -56,7 +56,13 @@ namespace WhaleWatcher.Tests
             // The candidate column (double-click plays it) shows each line's first move.
             Assert.All(ProgramFixture.OnUi(() => Items()), i => Assert.Equal(i.PVSeq[0], i.CurrMove));
 
-            ProgramFixture.OnUi(() => LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove("7g7f")));
+            // A move played on the board with two clicks reaches the engine.
+            ProgramFixture.OnUi(() =>
+            {
+                var element = ProgramFixture.MainForm.ShogiElement;
+                element.OnMouseDown(element.SquareToPoint(new Square(7, 7)), MouseButtons.Left);
+                element.OnMouseDown(element.SquareToPoint(new Square(7, 6)), MouseButtons.Left);
+            });
             Assert.True(ProgramFixture.WaitFor(() => Items().Length == 2 && Items().All(i => i.CurrMove.BWType == BWType.White), 10),
                 ProgramFixture.OnUi(() => string.Join(";", Items().Select(i => i.Report.Depth + " " + i.CurrMove))));
 
@@ -84,6 +90,20 @@ namespace WhaleWatcher.Tests
             ProgramFixture.OnUi(() => AppAnalyzeMode.GotoAnalyzeMode(engines));
             Assert.True(ProgramFixture.WaitFor(() => Items().Select(i => i.Report.Engine).Distinct().Count() == 2, 10));
             ProgramFixture.OnUi(() => AppMode.NextMode(null));
+        }
+
+        [Fact]
+        public void TheDialogWithNoEngineInTheFirstSlotIsRefused()
+        {
+            ProgramFixture.Reset();
+            GameTests.Engine();
+            // No saved engine: the first slot is empty, the others show なし.
+            ProgramFixture.OnUi(() => Global.Settings.MD_SelectedEngineId1 = Global.Settings.MD_SelectedEngineId2 =
+                Global.Settings.MD_SelectedEngineId3 = Global.Settings.MD_SelectedEngineId4 = System.Guid.Empty);
+            var dialog = ProgramFixture.ShowModal<View.Dialog.AnalyzeDialog>(() => Commands.OpenAnalyzeDialog.Execute());
+            ProgramFixture.OnUi(() => ((Button)dialog.AcceptButton).PerformClick());
+            Assert.Contains("検討用のエンジンが正しくありません。", ProgramFixture.WaitForMessage("検討用のエンジンが正しくありません。", 10));
+            Assert.Equal(AppModeType.None, ProgramFixture.OnUi(() => AppMode.CurrentType));
         }
 
         [Fact]

@@ -190,6 +190,25 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
+        public void AnEditedPositionStartsTheKifuWithNoMovesBeforeIt()
+        {
+            ProgramFixture.Reset();
+            ProgramFixture.OnUi(() => LibGlobal.NodeTree.DoMove(LibGlobal.NodeTree.Board.SfenToMove("7g7f")));
+            ProgramFixture.Execute(Commands.StartEditMode);
+            // A right-click on the board promotes the pawn on 7f.
+            ProgramFixture.OnUi(() =>
+            {
+                var element = ProgramFixture.MainForm.ShogiElement;
+                element.OnMouseDown(element.SquareToPoint(new Square(7, 6)), MouseButtons.Right);
+            });
+            ProgramFixture.Execute(Commands.StopEditMode);
+            var board = ProgramFixture.OnUi(() => LibGlobal.NodeTree.Board.Clone());
+            Assert.True(board[7, 6].IsPromoted);
+            Assert.Empty(board.MoveList);
+            Assert.Null(ElementBoard().LastMove);
+        }
+
+        [Fact]
         public void ToolbarTogglesFlipOncePerClick()
         {
             ProgramFixture.Reset();

@@ -101,11 +101,14 @@ namespace WhaleWatcher.Tests
                 Assert.True(WaitFor(() => File.Exists(dir + "/sshd.pid"), 10), "sshd did not start");
                 var data = UsiEngineData.CreateEngine(UsiConnectData.CreateSsh(
                     "127.0.0.1", port, Environment.UserName, EnginePath, dir + "/client"));
-                using (var engine = UsiEngineHolder.Create(data, "ssh"))
-                {
-                    Assert.Equal(UsiEngineState.UsiOk, engine.State);
-                    Assert.Contains("Stockfish", engine.Name);
-                }
+                // Ten in a row, ended as the engine dialog does.
+                for (var i = 0; i < 10; i++)
+                    using (var engine = UsiEngineHolder.Create(data, "ssh"))
+                    {
+                        Assert.Equal(UsiEngineState.UsiOk, engine.State);
+                        Assert.Contains("Stockfish", engine.Name);
+                        engine.Disconnect();
+                    }
             }
             finally
             {

@@ -104,7 +104,10 @@ namespace WhaleWatcher.Tests
             HumanMove("7g7f");
             Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 3), "the engine did not answer");
 
-            OnUi(() => CommandUtil.ExecuteCommand(Commands.Resign));
+            // The toolbar's 投了 follows the turn.
+            var resign = Field<ToolStripButton>(ProgramFixture.MainForm, "resignToolStripButton");
+            Assert.True(WaitFor(() => resign.Enabled), "投了 stayed disabled");
+            OnUi(() => resign.PerformClick());
             Assert.Contains("先手が投了したため後手の勝ちとなりました", WaitForMessage("投了"));
             Assert.True(WaitFor(() => AppMode.CurrentType == AppModeType.None));
             Assert.Equal(SpecialMoveType.Resign, OnUi(() => LibGlobal.NodeTree.CurrNode.Move.SpecialMoveType));
@@ -121,15 +124,25 @@ namespace WhaleWatcher.Tests
             try
             {
                 var dlg = ShowModal<NormalGameDialog>(() => CommandUtil.ExecuteCommand(Commands.OpenNormalGameDialog));
-                OnUi(() => Field<Button>(dlg, "okButton").PerformClick());
-                Assert.Contains("持ち時間は0に設定できません。", WaitForMessage("持ち時間"));
                 OnUi(() =>
                 {
-                    Global.Settings.GM_TimeData = new UsiTimeData { Byoyomi = TimeSpan.FromSeconds(1) };
+                    Field<RadioButton>(dlg, "posiRadioButton").Checked = true;
+                    Field<Button>(dlg, "okButton").PerformClick();
+                });
+                Assert.Contains("持ち時間は0に設定できません。", WaitForMessage("持ち時間"));
+                // The start position chosen stays; 1 typed into 分 is taken when the focus goes to OK.
+                Assert.True(OnUi(() => Global.Settings.GM_StartBoard.UseBoardType && Field<ComboBox>(dlg, "posiComboBox").Enabled));
+                OnUi(() =>
+                {
+                    var minutes = Field<NumericUpDown>(Field<WhaleLibrary.View.Controls.GameTimeControl>(dlg, "blackGameTimeControl"), "minutesUpDown");
+                    dlg.ActiveControl = minutes;
+                    minutes.Text = "1";
+                    dlg.ActiveControl = Field<Button>(dlg, "okButton");
                     Field<EngineSelectControl>(dlg, "whiteEngineControl").SelectedEngineData = missing;
                     Field<Button>(dlg, "okButton").PerformClick();
                 });
                 Assert.Contains("後手番の思考エンジンの作成に失敗しました", WaitForMessage("失敗"));
+                Assert.Equal(TimeSpan.FromMinutes(1), OnUi(() => Global.Settings.GM_TimeData.TotalTime));
                 Assert.True(OnUi(() => dlg.Visible), "the dialog closed");
 
                 OnUi(() => Field<Button>(dlg, "cancelButton").PerformClick());
@@ -190,15 +203,18 @@ namespace WhaleWatcher.Tests
         {
             Reset();
             StartGame(Commands.OpenNormalGameDialog, false, 60, true, 60);
-            Assert.False(OnUi(() => Commands.Immediate.CanExecute(null)));
+            // The toolbar's すぐ指す and 待った follow the turn.
+            var immediate = Field<ToolStripButton>(ProgramFixture.MainForm, "hurryupToolStripButton");
+            var mulligan = Field<ToolStripButton>(ProgramFixture.MainForm, "mulliganToolStripButton");
+            Assert.False(OnUi(() => immediate.Enabled));
 
             HumanMove("7g7f");
-            Assert.True(WaitFor(() => Commands.Immediate.CanExecute(null) && LibGlobal.NodeTree.MoveCount == 1));
-            OnUi(() => CommandUtil.ExecuteCommand(Commands.Immediate));
+            Assert.True(WaitFor(() => immediate.Enabled && LibGlobal.NodeTree.MoveCount == 1));
+            OnUi(() => immediate.PerformClick());
             Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 2, 10), "the engine did not move at once");
 
-            Assert.True(WaitFor(() => Commands.Mulligan.CanExecute(null) && LibGlobal.ThinkTimeManager.ActiveTurn == BWType.Black));
-            OnUi(() => CommandUtil.ExecuteCommand(Commands.Mulligan));
+            Assert.True(WaitFor(() => mulligan.Enabled && LibGlobal.ThinkTimeManager.ActiveTurn == BWType.Black));
+            OnUi(() => mulligan.PerformClick());
             Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 0));
             HumanMove("2g2f");
             Assert.True(WaitFor(() => LibGlobal.NodeTree.MoveCount == 1));

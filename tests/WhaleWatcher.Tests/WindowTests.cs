@@ -152,8 +152,11 @@ namespace WhaleWatcher.Tests
                 Assert.Equal(0.8, Settings.Load().SD_BoardOpacity);
                 Assert.Equal(0.8, Get(() => ProgramFixture.MainForm.ShogiElement.BoardOpacity));
 
+                // The main window moved since the save stays where it is.
+                var moved = Get(() => ProgramFixture.MainForm.Location = ProgramFixture.MainForm.Location + new System.Drawing.Size(17, 9));
                 SetOpacityAndClose(OpenSettingDialog(), 0.3m, "cancelButton");
                 Assert.Equal(0.8, Get(() => Global.Settings.SD_BoardOpacity));
+                Assert.Equal(moved, Get(() => ProgramFixture.MainForm.Location));
             }
             finally
             {

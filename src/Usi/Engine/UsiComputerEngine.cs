@@ -369,8 +369,11 @@ namespace WhaleWatcher.Usi.Engine
 
             if (sshCommand != null)
             {
-                sshCommand.Dispose();
+                // The field is cleared first, so the BeginExecute callback that the disposal
+                // runs does not end the disposed command.
+                var command = sshCommand;
                 sshCommand = null;
+                command.Dispose();
             }
 
             if (sshClient != null)

@@ -29,6 +29,9 @@ namespace WhaleLibrary.View.Controls
             Controls.Add(new Label { Text = text, AutoSize = true, Location = new Point(12, y + 3) });
             upDown.SetBounds(80, y, 70, 19);
             upDown.ValueChanged += OnUpDownChanged;
+            // Mono's NumericUpDown takes typed text into Value only now and then; leaving the
+            // box (e.g. for OK) takes what it shows.
+            upDown.Leave += OnUpDownChanged;
             Controls.Add(upDown);
             Controls.Add(new Label { Text = unit, AutoSize = true, Location = new Point(156, y + 3) });
         }
@@ -66,10 +69,19 @@ namespace WhaleLibrary.View.Controls
 
             // A new object, so that the bound setting sees a change.
             var data = this.value != null ? this.value.Clone() : new UsiTimeData();
-            data.TotalTime = TimeSpan.FromMinutes((double)this.minutesUpDown.Value);
-            data.Byoyomi = TimeSpan.FromSeconds((double)this.secondsUpDown.Value);
+            data.TotalTime = TimeSpan.FromMinutes((double)Shown(this.minutesUpDown));
+            data.Byoyomi = TimeSpan.FromSeconds((double)Shown(this.secondsUpDown));
             this.value = data;
             ValueChanged.SafeRaiseEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The number the box shows, within its range; its Value when the text is no number.
+        /// </summary>
+        private static decimal Shown(NumericUpDown upDown)
+        {
+            decimal typed;
+            return decimal.TryParse(upDown.Text, out typed) ? Math.Max(upDown.Minimum, Math.Min(upDown.Maximum, typed)) : upDown.Value;
         }
     }
 }

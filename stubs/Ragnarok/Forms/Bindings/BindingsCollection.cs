@@ -52,7 +52,7 @@ namespace Ragnarok.Forms.Bindings
 
         /// <summary>
         /// mode null: TwoWay when the source property is writable and the target raises
-        /// &lt;Property&gt;Changed, else OneWay.
+        /// &lt;Property&gt;Changed, else OneWay. Enabled and Visible only show the source's state.
         /// </summary>
         public void Add(object target, string targetPropertyName, object source, string sourcePropertyName,
                         Action<Control, BindingPropertyChangedEventArgs> handler = null, BindingMode? mode = null)
@@ -183,7 +183,8 @@ namespace Ragnarok.Forms.Bindings
 
                 var changed = this.Target.GetType().GetEvent(this.TargetProperty.Name + "Changed");
                 var writable = this.SourceProperty.GetSetMethod() != null && this.Format == null;
-                var twoWay = mode == BindingMode.TwoWay || (mode == null && writable && changed != null);
+                var shows = this.TargetProperty.Name == "Enabled" || this.TargetProperty.Name == "Visible";
+                var twoWay = mode == BindingMode.TwoWay || (mode == null && writable && changed != null && !shows);
                 if (twoWay && changed != null)
                 {
                     this.targetEvent = changed;

@@ -9,10 +9,13 @@ namespace Ragnarok.Forms.Input
     using System.Windows.Forms;
 
     /// <summary>
-    /// Binds commands to menu items and controls; their Enabled follows CanExecute.
+    /// Binds commands to menu items and controls; their Enabled follows CanExecute, asked again
+    /// on <see cref="InvalidateRequerySuggested"/> and whenever the UI thread goes idle.
     /// </summary>
     public static class CommandManager
     {
+        private static bool isIdleHooked;
+
         public static event EventHandler RequerySuggested;
 
         /// <summary>
@@ -59,9 +62,15 @@ namespace Ragnarok.Forms.Input
             }
         }
 
-        // Runs update now and on every RequerySuggested until the component is disposed.
+        // Runs update now and on every RequerySuggested until the component is disposed; the
+        // first binding (made on the UI thread) hooks that thread's idle.
         private static void Requery(Component component, Action update)
         {
+            if (!isIdleHooked)
+            {
+                isIdleHooked = true;
+                Application.Idle += (_, __) => RequerySuggested?.Invoke(null, EventArgs.Empty);
+            }
             EventHandler handler = (_, __) => update();
             RequerySuggested += handler;
             component.Disposed += (_, __) => RequerySuggested -= handler;
