@@ -130,11 +130,14 @@ namespace WhaleWatcher.Tests
                     Field<Button>(dlg, "okButton").PerformClick();
                 });
                 Assert.Contains("持ち時間は0に設定できません。", WaitForMessage("持ち時間"));
-                // The start position chosen stays; 1 typed into 分 is taken when the focus goes to OK.
+                // The start position chosen stays; 1 typed into 分 is taken when the focus goes to OK,
+                // and 秒読み follows the spin button.
                 Assert.True(OnUi(() => Global.Settings.GM_StartBoard.UseBoardType && Field<ComboBox>(dlg, "posiComboBox").Enabled));
                 OnUi(() =>
                 {
-                    var minutes = Field<NumericUpDown>(Field<WhaleLibrary.View.Controls.GameTimeControl>(dlg, "blackGameTimeControl"), "minutesUpDown");
+                    var time = Field<WhaleLibrary.View.Controls.GameTimeControl>(dlg, "blackGameTimeControl");
+                    Field<NumericUpDown>(time, "secondsUpDown").UpButton();
+                    var minutes = Field<NumericUpDown>(time, "minutesUpDown");
                     dlg.ActiveControl = minutes;
                     minutes.Text = "1";
                     dlg.ActiveControl = Field<Button>(dlg, "okButton");
@@ -143,6 +146,7 @@ namespace WhaleWatcher.Tests
                 });
                 Assert.Contains("後手番の思考エンジンの作成に失敗しました", WaitForMessage("失敗"));
                 Assert.Equal(TimeSpan.FromMinutes(1), OnUi(() => Global.Settings.GM_TimeData.TotalTime));
+                Assert.Equal(TimeSpan.FromSeconds(1), OnUi(() => Global.Settings.GM_TimeData.Byoyomi));
                 Assert.True(OnUi(() => dlg.Visible), "the dialog closed");
 
                 OnUi(() => Field<Button>(dlg, "cancelButton").PerformClick());

@@ -30,8 +30,8 @@ namespace WhaleLibrary.View.Controls
             upDown.SetBounds(80, y, 70, 19);
             upDown.ValueChanged += OnUpDownChanged;
             // Mono's NumericUpDown takes typed text into Value only now and then; leaving the
-            // box (e.g. for OK) takes what it shows.
-            upDown.Leave += OnUpDownChanged;
+            // box (e.g. for OK) takes the number it shows into Value, which raises ValueChanged.
+            upDown.Leave += (sender, e) => upDown.Value = Shown(upDown);
             Controls.Add(upDown);
             Controls.Add(new Label { Text = unit, AutoSize = true, Location = new Point(156, y + 3) });
         }
@@ -69,8 +69,8 @@ namespace WhaleLibrary.View.Controls
 
             // A new object, so that the bound setting sees a change.
             var data = this.value != null ? this.value.Clone() : new UsiTimeData();
-            data.TotalTime = TimeSpan.FromMinutes((double)Shown(this.minutesUpDown));
-            data.Byoyomi = TimeSpan.FromSeconds((double)Shown(this.secondsUpDown));
+            data.TotalTime = TimeSpan.FromMinutes((double)this.minutesUpDown.Value);
+            data.Byoyomi = TimeSpan.FromSeconds((double)this.secondsUpDown.Value);
             this.value = data;
             ValueChanged.SafeRaiseEvent(this, EventArgs.Empty);
         }
