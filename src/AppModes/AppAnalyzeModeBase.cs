@@ -438,7 +438,10 @@ namespace WhaleWatcher.AppModes
 			LibGlobal.AutoPlayManager.StopAndClearAutoPlay(false);
 			// エフェクトモードの反映
 			var moveCount = LibGlobal.NodeTree.MoveCount;
-			LibGlobal.EffectManager.ChangeMoveCount(moveCount);
+			if (LibGlobal.EffectManager != null)
+			{
+				LibGlobal.EffectManager.ChangeMoveCount(moveCount);
+			}
 			// エンジンの実行
 			for (var i = 0; i < this.EngineList.Count; i++)
 			{
@@ -530,7 +533,7 @@ namespace WhaleWatcher.AppModes
 			}
 			var name = this.IsSingleMode ? ThinkTextUtil.IndexToRank(report.MultiPV - 1) : report.Engine.Name;
 			name = name ?? string.Empty;
-			Score score = report.Score.Absolute.Clone();
+			Score score = (report.Score ?? new Score()).Absolute.Clone();
 			score.Name = Util.HankakuSubstring(name, 7);
 			var auto = AutoPlayEx.CreateForFantasy(LibGlobal.NodeTree.Board.Clone(true), report.PVSeq);
 			auto.Score = score;

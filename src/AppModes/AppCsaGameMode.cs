@@ -252,7 +252,7 @@ namespace WhaleWatcher.AppModes
 			}
 			if (this.Engine != null) {
 				this.Engine.Disconnect(true);
-				this.Engine = null;
+				this.ClearEngine(false);
 			}
 			base.OnModeStopped();
 		}
@@ -407,12 +407,13 @@ namespace WhaleWatcher.AppModes
 								return;
 							}
 						}
+						// Sent before pondering starts, so the move carries this search's report.
+						this.SendMove(move);
 						if (this.Engine.UsePonder) {
 							if (e.Ponder != null) {
 								this.StartThink(board, e.Ponder);
 							}
 						}
-						this.SendMove(move);
 					}
 				}
 			} catch (Exception ex) {

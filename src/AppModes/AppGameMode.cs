@@ -75,6 +75,8 @@ namespace WhaleWatcher.AppModes
 		{
 			if (disposing)
 			{
+				moveTimer.Dispose();
+
 				if (bengine != null)
 				{
 					bengine.Dispose();
@@ -299,7 +301,7 @@ namespace WhaleWatcher.AppModes
 				BlackTotalTime = btData.LeaveTotalTime,
 				WhiteTotalTime = wtData.LeaveTotalTime,
 				Byoyomi = engine.MyTurn == BWType.Black ? btData.GetByoyomi(true) : wtData.GetByoyomi(true),
-				HasTimeout = CurrEngine.IsPlayer ? isPlayerTimeoutAsLose : isComputerTimeoutAsLose
+				HasTimeout = engine.IsPlayer ? isPlayerTimeoutAsLose : isComputerTimeoutAsLose
 			};
 
 			if (ponder != null)

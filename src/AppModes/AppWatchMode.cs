@@ -38,7 +38,7 @@ namespace WhaleWatcher.AppModes
 		private volatile bool available;
 
 		private readonly List<WatchAutoPlay> watchAutoPlayList = new List<WatchAutoPlay>();
-		private bool isAutoPlaying;
+		private volatile bool isAutoPlaying;
 		private bool isFirstUpdate;
 		private Thread watchThread;
 
@@ -316,7 +316,7 @@ namespace WhaleWatcher.AppModes
 			}
 			else
 			{
-				this.watchAutoPlayList.Add(watchAutoPlay);
+				this.AddWatchAutoPlay(watchAutoPlay);
 			}
 		}
 

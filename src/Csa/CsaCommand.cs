@@ -168,12 +168,15 @@ namespace WhaleWatcher.Csa
                 // Disables Nagle batching, so each short command line goes out at once.
                 newSocket.NoDelay = true;
 
-                // When WaitOne times out it returns false and the method throws; the fields and
-                // State stay as they were, still Initial.
+                // When WaitOne times out it returns false and the method closes the new socket
+                // and throws; the fields and State stay as they were, still Initial.
                 var connectOk = newSocket.BeginConnect(address, port, null, null)
                     .AsyncWaitHandle.WaitOne(ConnectTimeout);
                 if (!(connectOk && newSocket.Connected))
+                {
+                    newSocket.Close();
                     throw new WhaleWatcherException("CSAサーバーが見つかりません。アドレスなどを確認してみてください ( ;∀;)");
+                }
 
                 // The fields are assigned only after a successful connection.
                 this.socket = newSocket;

@@ -104,12 +104,12 @@ namespace WhaleWatcher.Effects
         public double ZOrder_EffectZ { get { return +8.0; } }
 
         /// <summary>{{zorderPostEffectZ}}：</summary>
-        [EffectArgument(+8.0)]
-        public double ZOrder_PostEffectZ { get { return +8.0; } }
+        [EffectArgument(+9.0)]
+        public double ZOrder_PostEffectZ { get { return +9.0; } }
 
         /// <summary>{{zorderPostEffectZ2}}：</summary>
-        [EffectArgument(+9.0)]
-        public double ZOrder_PostEffectZ2 { get { return +9.0; } }
+        [EffectArgument(+10.0)]
+        public double ZOrder_PostEffectZ2 { get { return +10.0; } }
 
         #endregion
     }
@@ -131,10 +131,10 @@ namespace WhaleWatcher.Effects
             : base(shogi)
         {
             // When the board is viewed from White, each square is flipped so effect positions
-            // match what is drawn. Null entries are always dropped.
+            // match what is drawn. Null entries are always dropped; no collection gives no squares.
             IEnumerable<Square> ss =
                 (squares == null || shogi.ViewSide == BWType.Black) ?
-                    squares.Where(c => (c != null)) :
+                    (squares ?? new Square[0]).Where(c => (c != null)) :
                     squares.Where(c => (c != null)).Select(c => c.Flip());
 
             this.Squares = new SquareCollection(ss);

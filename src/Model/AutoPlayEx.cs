@@ -182,7 +182,7 @@ namespace WhaleWatcher.Model
                 BeginningInterval = settings.SD_AutoPlayBeginningInterval,
                 EndingInterval = settings.SD_AutoPlayEndingInterval,
                 IsResetInterval = true,
-                IsChangeBackgroundSeason = false,
+                IsChangeBackgroundSeason = true,
                 IsUseEffect = true,
                 IsWaitForLastMove = true,
             };

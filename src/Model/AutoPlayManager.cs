@@ -55,7 +55,7 @@ namespace WhaleWatcher.Model
                 {
                     // MaxMoveCount is capped to the configured maximum on the chosen entry itself,
                     // so the change persists on the stored object.
-                    list.MaxMoveCount = Global.Settings.SD_AutoPlayMaximumMoveCount;
+                    list.MaxMoveCount = Math.Min(list.MaxMoveCount, Global.Settings.SD_AutoPlayMaximumMoveCount);
                     // The next call resumes after this MultiPV number, which gives the round-robin
                     // order.
                     prevIndex = list.MultiPV;
@@ -115,9 +115,9 @@ namespace WhaleWatcher.Model
             {
                 if (disposing)
                 {
-                    // The timer is stopped rather than released, so no callbacks are scheduled
-                    // after Dispose.
-                    if (autoPlayTimer != null) { autoPlayTimer.Change(Timeout.Infinite, Timeout.Infinite); }
+                    // The timer is stopped and released, so no callbacks are scheduled after
+                    // Dispose.
+                    if (autoPlayTimer != null) { autoPlayTimer.Change(Timeout.Infinite, Timeout.Infinite); autoPlayTimer.Dispose(); }
                 }
 
                 disposed = true;
@@ -272,10 +272,10 @@ namespace WhaleWatcher.Model
                     // 再生する自動再生を取り出す。
                     AutoPlayEx autoPlay = PopAutoPlay(Global.ShogiElement);
                     if (autoPlay == null) { return; }
-                    // The Stopped handler is attached here so the manager learns when this replay
-                    // ends and can start the next one.
+                    // The Stopped handler is attached on the first play (a replay keeps it) so the
+                    // manager learns when this replay ends and can start the next one.
                     autoPlay.PlayedCount++;
-                    autoPlay.Stopped += (_, __) => OnAutoPlayStopped();
+                    if (autoPlay.PlayedCount == 1) autoPlay.Stopped += (_, __) => OnAutoPlayStopped();
 
                     // Clone して表示しているなら、ビューを変更する。
                     if (autoPlay.IsCloneBoard)

@@ -233,6 +233,6 @@ namespace WhaleWatcher.Model
         }
 
         TimeSpan prevMoveThinkTime;
-        long startTick;
+        int startTick;
     }
 }

@@ -75,8 +75,7 @@ namespace WhaleWatcher.Usi
         #pragma warning disable 1591
 
         /// <summary>
-        /// A strictly newer x comes first; in every other case the result is 1, including equal
-        /// timestamps.
+        /// A strictly newer x comes first, a strictly older one last; equal timestamps give 0.
         /// </summary>
         public int Compare(IUsiPriority x, IUsiPriority y)
         {
@@ -85,7 +84,7 @@ namespace WhaleWatcher.Usi
             if (x.Timestamp - y.Timestamp > TimeSpan.Zero)
                 return -1;
 
-            return 1;
+            return x.Timestamp == y.Timestamp ? 0 : 1;
         }
     }
 }

@@ -164,7 +164,9 @@ namespace WhaleWatcher.Usi
                 this.DisposeTimer(ref this.stateChangeTimer);
                 this.DisposeTimer(ref this.thinkTimer);
 
-                // Neither isStateChanging nor isThinking is reset here.
+                // A wait left pending is over, so a reconnected engine can change state and think again.
+                this.isStateChanging = false;
+                this.isThinking = false;
                 this.State = UsiEngineState.Initial;
             }
             this.NotifyDisconnected();
@@ -274,10 +276,11 @@ namespace WhaleWatcher.Usi
                 this.DisposeTimer(ref this.stateChangeTimer);
                 this.isStateChanging = true;
                 this.stateChangeCallback = callback;
+                var oldState = this.State;
                 // One-shot timer: a period of -1 ms means it never repeats. The timer is armed
                 // before OnGoState runs, so an engine that completes synchronously inside
                 // OnGoState still finds the flag set.
-                this.stateChangeTimer = new Timer(_ => this.StateChangeTimerCallback(state), null, this.StateChangeTimeout, TimeSpan.FromMilliseconds(-1));
+                this.stateChangeTimer = new Timer(_ => this.StateChangeTimerCallback(oldState, state), null, this.StateChangeTimeout, TimeSpan.FromMilliseconds(-1));
             }
             this.OnGoState(state);
         }
@@ -340,13 +343,14 @@ namespace WhaleWatcher.Usi
             this.FireStateChangeCallback(new UsiEngineStateEventArgs(oldState, newState));
         }
 
-        private void StateChangeTimerCallback(UsiEngineState state)
+        private void StateChangeTimerCallback(UsiEngineState oldState, UsiEngineState state)
         {
             using (this.LazyLock()) {
                 if (!this.isStateChanging)
                     return;
-                // If the target state was already reached, the timeout is ignored.
-                if (this.State == state)
+                // If the change reached its target state (a late tick of its timer), the timeout
+                // is ignored; a change to the state the engine was already in still times out.
+                if (this.State == state && oldState != state)
                     return;
 
                 this.DisposeTimer(ref this.stateChangeTimer);

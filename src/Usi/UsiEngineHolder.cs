@@ -190,10 +190,13 @@ namespace WhaleWatcher.Usi
                 ev.Set();
             });
 
-            // Waits 20 s for the engine to reach UsiOk; on timeout the engine started here is not
+            // Waits 20 s for the engine to reach UsiOk; on timeout the engine started here is
             // disposed before the exception leaves.
             if (!ev.Wait(System.TimeSpan.FromSeconds(20)))
+            {
+                engine.Dispose();
                 throw new System.TimeoutException("思考エンジンの初期化がタイムアウトしました。");
+            }
 
             // The callback has already disposed the engine, so the failure is rethrown wrapped
             // rather than returning a dead engine.
@@ -260,6 +263,10 @@ namespace WhaleWatcher.Usi
                     this.waitEvent.Reset();
                     this.creatingEngine.GoState(UsiEngineState.UsiOk, (_, e) =>
                     {
+                        // An engine that a later StartInit or Disconnect replaced installs nothing.
+                        if (this.creatingEngine != engine)
+                            return;
+
                         bool callEvent = true;
 
                         if (e.Exception != null)

@@ -58,6 +58,7 @@ namespace WhaleWatcher.View
 		{
 			tree.BoardPieceChanged -= kifuList_KifuListUpdated;
 			tree.BoardChanged -= kifuList_KifuListUpdated;
+			tree.RemovePropertyChangedHandler("CurrNode", CurrNodeUpdated);
 
 			base.OnHandleDestroyed(e);
 		}
@@ -179,9 +180,9 @@ namespace WhaleWatcher.View
 			{
 				// The branch menu is cleared first so a click with no branches leaves no stale
 				// items from an earlier node.
-				if(!tree.CanMakeMoveByGui) return;
-
 				moveSelectMenu.Items.Clear();
+
+				if(!tree.CanMakeMoveByGui) return;
 
 				var parent = tree.CurrNode.PrevNode;
 				// At the start node, or with one or no children, there is nothing to choose, so the menu stays empty.

@@ -30,7 +30,7 @@ namespace WhaleWatcher.ViewModel
     {
         public event EventHandler<DebugTextEventArgs> DebugTextChanged;
 
-        private readonly Regex NewlineRegex = new Regex(@"(\r\n)|\r|\n");
+        private readonly Regex NewlineRegex = new Regex(@"\r\n|\r|\n");
 
         public DebugFormViewModel()
         {
@@ -70,9 +70,10 @@ namespace WhaleWatcher.ViewModel
         {
             if (string.IsNullOrEmpty(line))
             {
-                // An empty message adds a bare newline entry with no prefix and returns without
-                // raising DebugTextChanged.
+                // An empty message adds a bare newline entry with no prefix, and the view gets it
+                // too.
                 Lines.Add(Environment.NewLine);
+                DebugTextChanged.SafeRaiseEvent(this, new DebugTextEventArgs(new List<string> { Environment.NewLine }));
                 return;
             }
 

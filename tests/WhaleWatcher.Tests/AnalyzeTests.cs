@@ -107,6 +107,25 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
+        public void PickedLineShorterThanTheMaximumKeepsItsLength()
+        {
+            ProgramFixture.Start();
+            var line = ProgramFixture.OnUi(() =>
+            {
+                var board = new Board();
+                var moves = new[] { "7g7f", "3c3d", "2g2f" }.Select(sfen =>
+                {
+                    var move = board.SfenToMove(sfen);
+                    board.DoMove(move);
+                    return move;
+                }).ToList();
+                return AutoPlayEx.CreateForFantasy(new Board(), moves);
+            });
+            Assert.Same(line, new AutoPlayPicker().Pick(new[] { line }));
+            Assert.Equal(3, line.MaxMoveCount);
+        }
+
+        [Fact]
         public void ArrowsShowTheCandidatesAndAutoPlayReplaysEachLine()
         {
             StartAnalyze(2);
@@ -128,7 +147,12 @@ namespace WhaleWatcher.Tests
                 return lines.Any() && lines.All(i => replayed.Contains(i.PVSeq[0].ToSfen()));
             }, 10), "replayed: " + string.Join(" ", replayed));
 
-            // Toggled off, the replay stops and the board is the tree's again; then interrupt ends the mode.
+            // Toggled off, the replay stops and the board is the tree's again; toggled on, a line already
+            // played is played again and stops the same way; then interrupt ends the mode.
+            ProgramFixture.Execute(LibCommands.ToggleAutoPlay);
+            Assert.True(ProgramFixture.WaitFor(() => !LibGlobal.AutoPlayManager.IsPlaying && element.Board.MoveCount == 0, 5));
+            ProgramFixture.Execute(LibCommands.ToggleAutoPlay);
+            Assert.True(ProgramFixture.WaitFor(() => LibGlobal.AutoPlayManager.IsPlaying, 5));
             ProgramFixture.Execute(LibCommands.ToggleAutoPlay);
             Assert.True(ProgramFixture.WaitFor(() => !LibGlobal.AutoPlayManager.IsPlaying && element.Board.MoveCount == 0, 5));
             ProgramFixture.Execute(LibCommands.ToggleMoveArrow);

@@ -50,6 +50,31 @@ namespace WhaleWatcher.Tests
         }
 
         [Fact]
+        public void UnansweredStateChangeTimesOutAndReconnectedEngineThinksAgain()
+        {
+            using (var engine = new UsiComputerEngine(ProgramFixture.EngineData) { LogName = "test", StateChangeTimeout = TimeSpan.FromSeconds(1) })
+            {
+                engine.Connect();
+                Assert.Null(Wait<UsiEngineStateEventArgs>(cb => engine.GoState(UsiEngineState.UsiOk, cb)).Exception);
+                Assert.Null(Wait<UsiEngineStateEventArgs>(cb => engine.GoState(UsiEngineState.ReadyOk, cb)).Exception);
+                // isready again from ReadyOk: the engine's readyok is not taken there, so the timeout ends the wait.
+                Assert.IsType<TimeoutException>(Wait<UsiEngineStateEventArgs>(cb => engine.GoState(UsiEngineState.ReadyOk, cb)).Exception);
+
+                // Disconnected while such a wait is pending, then connected again: the engine starts and thinks anew.
+                Assert.IsType<ObjectDisposedException>(Wait<UsiEngineStateEventArgs>(cb =>
+                {
+                    engine.GoState(UsiEngineState.ReadyOk, cb);
+                    engine.Disconnect();
+                }).Exception);
+                engine.Connect();
+                Assert.Null(Wait<UsiEngineStateEventArgs>(cb => engine.GoState(UsiEngineState.UsiOk, cb)).Exception);
+                Assert.Null(Wait<UsiEngineStateEventArgs>(engine.PrepareGame).Exception);
+                var result = Wait<UsiThinkEventArgs>(cb => { engine.StartThinkInfinite(new Board()); engine.StopThink(cb); });
+                Assert.Equal(BWType.Black, result.Move.BWType);
+            }
+        }
+
+        [Fact]
         public void MissingEngineProgramFailsToConnect()
         {
             ProgramFixture.Start();

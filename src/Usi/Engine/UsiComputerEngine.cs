@@ -186,7 +186,16 @@ namespace WhaleWatcher.Usi.Engine
                 sshClient = new SshClient(ConnectData.SshHost, ConnectData.SshPort, ConnectData.SshUserName, new PrivateKeyFile[] { });
             }
 
-            sshClient.Connect();
+            try
+            {
+                sshClient.Connect();
+            }
+            catch
+            {
+                // A failed connection is released before the error leaves.
+                sshClient.Dispose();
+                throw;
+            }
 
             // SSHコマンドを作成して、Usiコマンド送受信クラスを作成。
             var sshCommand = sshClient.CreateCommand(ConnectData.SshCommand);

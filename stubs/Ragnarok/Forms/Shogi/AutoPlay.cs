@@ -36,6 +36,7 @@ namespace Ragnarok.Forms.Shogi
         private IEnumerator<bool> enumerator;
         private TimeSpan position;
         private bool stopped;
+        private int movesDone;
 
         public AutoPlay(Board board, bool isCloneBoard, AutoPlayType type, int maxMoveCount = -1)
             : this(board, isCloneBoard)
@@ -130,6 +131,21 @@ namespace Ragnarok.Forms.Shogi
             return more && !stopped;
         }
 
+        /// <summary>A stopped play of a move list, started again, takes back its moves and replays them.</summary>
+        internal void Rewind()
+        {
+            if (!stopped)
+            {
+                return;
+            }
+            for (; movesDone > 0 && moveList != null; movesDone--)
+            {
+                Board.Undo();
+            }
+            stopped = false;
+            enumerator = null;
+        }
+
         public void Stop()
         {
             if (stopped)
@@ -183,6 +199,7 @@ namespace Ragnarok.Forms.Shogi
                     break;
                 }
                 played++;
+                movesDone++;
                 yield return true;
             }
             if (IsWaitForLastMove && played > 0)

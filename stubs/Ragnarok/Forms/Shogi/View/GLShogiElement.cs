@@ -474,6 +474,7 @@ namespace Ragnarok.Forms.Shogi.View
             }
             StopAutoPlay();
             pick = null;
+            play.Rewind();
             autoPlay = play;
         }
 
