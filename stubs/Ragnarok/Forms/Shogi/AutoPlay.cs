@@ -36,7 +36,8 @@ namespace Ragnarok.Forms.Shogi
         private IEnumerator<bool> enumerator;
         private TimeSpan position;
         private bool stopped;
-        private int movesDone;
+        /// <summary>Moves this play has done on its board in its current run.</summary>
+        private int played;
 
         public AutoPlay(Board board, bool isCloneBoard, AutoPlayType type, int maxMoveCount = -1)
             : this(board, isCloneBoard)
@@ -138,7 +139,7 @@ namespace Ragnarok.Forms.Shogi
             {
                 return;
             }
-            for (; movesDone > 0 && moveList != null; movesDone--)
+            for (; played > 0 && moveList != null; played--)
             {
                 Board.Undo();
             }
@@ -180,7 +181,7 @@ namespace Ragnarok.Forms.Shogi
         protected IEnumerable<bool> DoMoveExecutor()
         {
             var moves = moveList != null ? moveList.GetEnumerator() : null;
-            int played = 0;
+            played = 0;
             while (MaxMoveCount < 0 || played < MaxMoveCount)
             {
                 var next = moves != null && moves.MoveNext() ? moves.Current : null;
@@ -199,7 +200,6 @@ namespace Ragnarok.Forms.Shogi
                     break;
                 }
                 played++;
-                movesDone++;
                 yield return true;
             }
             if (IsWaitForLastMove && played > 0)
