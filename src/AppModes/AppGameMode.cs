@@ -49,14 +49,14 @@ namespace WhaleWatcher.AppModes
 			if (bengine.IsNull || wengine.IsNull)
 				throw new NotSupportedException("ダミーエンジンは対局に使用できません。");
 
-			var settingsData = settings.GM_TimeData;
-			var settingsData2 = settings.GM_UseTimeData2 ? settings.GM_TimeData2 : null;
+			var timeData = settings.GM_TimeData;
+			var whiteTimeData = settings.GM_UseTimeData2 ? settings.GM_TimeData2 : null;
 
 			this.bengine = bengine;
 			this.wengine = wengine;
 			this.startBoardData = settings.GM_StartBoard;
-			this.btimeData = settingsData.Clone();
-			this.wtimeData = (settingsData2 ?? settingsData).Clone();
+			this.btimeData = timeData.Clone();
+			this.wtimeData = (whiteTimeData ?? timeData).Clone();
 			isPlayerTimeoutAsLose = settings.GM_IsPlayerTimeoutAsLose;
 			isComputerTimeoutAsLose = settings.GM_IsComputerTimeoutAsLose;
 			isShowGameOverMesssage = settings.GM_IsShowGameOverMessage;
@@ -323,9 +323,9 @@ namespace WhaleWatcher.AppModes
 			{
 				var engine = (UsiEngine)sender;
 
-				var res1 = LibGlobal.ThinkTimeManager.StopLeaveTime();
+				var hasTimeLeft = LibGlobal.ThinkTimeManager.StopLeaveTime();
 
-				if ( !res1 && EngineIsTimeoutAsLose(engine) )
+				if ( !hasTimeLeft && EngineIsTimeoutAsLose(engine) )
 				{
 					OnGameOver(CurrBoard.Turn, GameResult.Lose, GameReason.Timeout);
 					return;
