@@ -370,7 +370,7 @@ namespace WhaleWatcher.AppModes
 
 				if (engine.IsComputer)
 				{
-					MakePly1(result.Move, CurrEngine);
+					MakeMove(result.Move, CurrEngine);
 				}
 				else
 				{
@@ -385,7 +385,7 @@ namespace WhaleWatcher.AppModes
 			}
 		}
 
-		private void MakePly1(Move move, UsiEngine nextEngine)
+		private void MakeMove(Move move, UsiEngine nextEngine)
 		{
 			LibGlobal.NodeTree.DoMove(move, true, MoveExFlags.None);
 
