@@ -303,9 +303,9 @@ namespace WhaleWatcher.AppModes
 			LibGlobal.EffectManager.InTheBackgroundEffectEnabledMode = true;
 			LibGlobal.EffectManager.InTheCastleEffectEnabledMode = false;
 			var tdata = new UsiTimeData() { TotalTime = this.GameData.TotalTime, Byoyomi = this.GameData.Byoyomi };
-			var type1 = this.EngineTurn == BWType.Black ? this.Engine.EngineType : UsiEngineType.Null;
-			var type2 = this.EngineTurn == BWType.White ? this.Engine.EngineType : UsiEngineType.Null;
-			LibGlobal.ThinkTimeManager.InitThinkTime(type1, tdata, type2, tdata, NetworkDelaySeconds);
+			var blackType = this.EngineTurn == BWType.Black ? this.Engine.EngineType : UsiEngineType.Null;
+			var whiteType = this.EngineTurn == BWType.White ? this.Engine.EngineType : UsiEngineType.Null;
+			LibGlobal.ThinkTimeManager.InitThinkTime(blackType, tdata, whiteType, tdata, NetworkDelaySeconds);
 			FormsUtil.UIProcess(() =>
 				{
 					if (this.Engine.IsComputer) {
@@ -358,15 +358,15 @@ namespace WhaleWatcher.AppModes
 
 		private void StartThink(Board board, Move ponder)
 		{
-			var otd = LibGlobal.ThinkTimeManager.BlackThinkTimeData;
-			var tdata = LibGlobal.ThinkTimeManager.WhiteThinkTimeData;
+			var blackTime = LibGlobal.ThinkTimeManager.BlackThinkTimeData;
+			var whiteTime = LibGlobal.ThinkTimeManager.WhiteThinkTimeData;
 			var data = new UsiStartThinkData()
 			{
 				Board = board.Clone(true),
 				HasTimeout = false,
-				BlackTotalTime = otd.LeaveTotalTime,
-				WhiteTotalTime = tdata.LeaveTotalTime,
-				Byoyomi = otd.GetByoyomi(true),
+				BlackTotalTime = blackTime.LeaveTotalTime,
+				WhiteTotalTime = whiteTime.LeaveTotalTime,
+				Byoyomi = blackTime.GetByoyomi(true),
 			};
 			if (ponder != null) {
 				this.Engine.StartPonder(data, ponder);
@@ -427,9 +427,9 @@ namespace WhaleWatcher.AppModes
 			var moveCmd = move.ToCsa();
 			if (this.report != null) {
 				var score = this.report.Score ?? new Score(BWType.Black, 0, ScoreBound.Exact);
-				var score2 = score.Absolute;
+				var absoluteScore = score.Absolute;
 				var pv = string.Join(" ", this.report.PVSeq.Select(e => e.ToCsa()));
-				moveCmd += string.Format(" '** {0} {1}", score2.Value, pv);
+				moveCmd += string.Format(" '** {0} {1}", absoluteScore.Value, pv);
 			}
 			this.csaClient.SendCommand(moveCmd);
 		}
@@ -546,12 +546,12 @@ namespace WhaleWatcher.AppModes
 			}
 			UsiEngine engine = this.Engine;
 			try {
-				AppMode succees = null;
+				AppMode nextMode = null;
 				if (this.isSuccessive) {
-					succees = new AppCsaGameMode(this.connectData, this.Engine, this.isSuccessive, this.isShowGameOverMessage);
+					nextMode = new AppCsaGameMode(this.connectData, this.Engine, this.isSuccessive, this.isShowGameOverMessage);
 					this.ClearEngine(false);
 				}
-				ModeUtil.OnGameOver(turn, result, reason, gameOverMessage, succees);
+				ModeUtil.OnGameOver(turn, result, reason, gameOverMessage, nextMode);
 			} catch {
 				if (engine != null) {
 					engine.Dispose();
