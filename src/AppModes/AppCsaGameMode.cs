@@ -152,7 +152,7 @@ namespace WhaleWatcher.AppModes
 			}
 			set
 			{
-				this.SetValue<BWType>(value);
+				this.SetValue(value);
 			}
 		}
 
@@ -164,7 +164,7 @@ namespace WhaleWatcher.AppModes
 			}
 			set
 			{
-				this.SetValue<UsiEngine>(value);
+				this.SetValue(value);
 			}
 		}
 
@@ -493,7 +493,7 @@ namespace WhaleWatcher.AppModes
 				var time = int.Parse(match.Groups[3].Value);
 				var turn = notation[0] == '+' ? BWType.Black : BWType.White;
 				time = Math.Max(time, 0);
-				return Tuple.Create<string, int, BWType>(notation, time, turn);
+				return Tuple.Create(notation, time, turn);
 			}
 			return null;
 		}

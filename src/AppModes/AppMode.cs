@@ -136,7 +136,7 @@ namespace WhaleWatcher.AppModes
 		public bool IsModeStarted
 		{
 			get { return GetValue<bool>("IsModeStarted"); }
-			private set { SetValue<bool>("IsModeStarted", value); }
+			private set { SetValue("IsModeStarted", value); }
 		}
 
 		public bool IsDisposed
