@@ -106,7 +106,7 @@ namespace WhaleWatcher.AppModes
 				{
 					// The index into EngineList, which leaves out the none engines.
 					var index = this.EngineList.Count;
-					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportChangedEventArgs>((_, __) => engine_ThinkReportChanged(index, __));
+					cengine.ThinkReportChanged += new EventHandler<UsiThinkReportChangedEventArgs>((_, e) => engine_ThinkReportChanged(index, e));
 					cengine.Disconnected += new EventHandler(engine_Disconnected);
 					this.EngineList.Add(cengine);
 				}
@@ -341,12 +341,12 @@ namespace WhaleWatcher.AppModes
 			var count = this.EngineList.Count();
 			foreach (var engine in this.EngineList)
 			{
-				var lem = engine;
-				lem.PrepareGame((_, e) =>
+				var preparingEngine = engine;
+				preparingEngine.PrepareGame((_, e) =>
 				{
 					if (e.Exception != null)
 					{
-						OnEngineFailed(lem);
+						OnEngineFailed(preparingEngine);
 						return;
 					}
 					if (Interlocked.Decrement(ref count) == 0)
