@@ -258,19 +258,19 @@ namespace WhaleWatcher.AppModes
 			{
 				// Copied so that each callback refers to its own engine rather than to a shared
 				// loop variable.
-				var engine2 = engine;
+				var preparingEngine = engine;
 				engine.PrepareGame(delegate(object _, UsiEngineStateEventArgs e)
 				{
 					if(e.Exception != null)
 					{
 						// A failed engine reports an error and never decrements the count, so
 						// analysis does not start.
-						this.OnEngineFailed(engine2);
+						this.OnEngineFailed(preparingEngine);
 						return;
 					}
 
-					var x = Interlocked.Decrement(ref count);
-					if(x == 0)
+					var remaining = Interlocked.Decrement(ref count);
+					if(remaining == 0)
 					{
 						// Reached only by the callback that brings the count to zero.
 						OnAnalyzeStarted();
