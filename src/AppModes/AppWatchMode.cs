@@ -237,8 +237,8 @@ namespace WhaleWatcher.AppModes
 					return;
 				}
 
-				var node_ = new MoveNode(startBoard, addNode.Move, true);
-				node = node.AddNextNode(node_, true, true);
+				var newNode = new MoveNode(startBoard, addNode.Move, true);
+				node = node.AddNextNode(newNode, true, true);
 				if (node == null)
 				{
 					LibGlobal.ShowError("URLから取得した棋譜で指し手'{0}'を指すことができません。".SFormat(addNode.Move));
@@ -265,10 +265,10 @@ namespace WhaleWatcher.AppModes
 
 		private void AddAutoPlayMoves(Board startBoard, List<Move> addedMoves)
 		{
-			addedMoves.ForEach(@_ =>
+			addedMoves.ForEach(move =>
 			{
 				//各棋譜の1手ずつにする
-				var list = new List<Move> { @_ };
+				var list = new List<Move> { move };
 				//オートプレイオブジェクトを作成
 				var autoPlay = AutoPlayEx.CreateForRedo(LibGlobal.NodeTree.ViewBoard, list);
 				autoPlay.IsUseEffect = false;
@@ -276,7 +276,7 @@ namespace WhaleWatcher.AppModes
 				autoPlay.BeginningInterval = LibGlobal.AutoPlayManager.AutoPlayBeginningInterval;
 				autoPlay.EndingInterval = LibGlobal.AutoPlayManager.AutoPlayEndingInterval;
 				autoPlay.Interval = LibGlobal.AutoPlayManager.AutoPlayInterval;
-				autoPlay.Stopped += (s, e) => AutoPlay_Stopped(s, @_.IsSpecialMove);
+				autoPlay.Stopped += (s, e) => AutoPlay_Stopped(s, move.IsSpecialMove);
 
 				//自動進行キューに追加
 				var watchAutoPlay = new WatchAutoPlay()
@@ -286,7 +286,7 @@ namespace WhaleWatcher.AppModes
 					AutoPlay = autoPlay
 				};
 
-				if (!startBoard.DoMove(@_, MoveFlags.ForceNotCheckLegal | MoveFlags.IgnoreRepetition | MoveFlags.RecordRepetition))
+				if (!startBoard.DoMove(move, MoveFlags.ForceNotCheckLegal | MoveFlags.IgnoreRepetition | MoveFlags.RecordRepetition))
 				{
 					return;
 				}
