@@ -160,8 +160,8 @@ namespace WhaleWatcher.AppModes
 					if (AppMode.CurrentType == AppModeType.Analyze)
 					{
 						// 検討モードなら評価値をいじる
-						UsiScore us = this.ReportList[0].Score.Absolute;
-						Global.MainViewModel.EvaluationValue = us.Value;
+						UsiScore score = this.ReportList[0].Score.Absolute;
+						Global.MainViewModel.EvaluationValue = score.Value;
 					}
 
 					this.AddAutoPlay(addedReport);
