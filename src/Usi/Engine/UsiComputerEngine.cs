@@ -934,10 +934,10 @@ namespace WhaleWatcher.Usi.Engine
                         throw new UsiException("invalid command: " + scanner.Text);
 
                     // 先読み手を読み込み。
-                    var ex = scanner.ParseText();
+                    var ponderText = scanner.ParseText();
 
                     // 手を表すSFEN文字列を、Board.MoveToSfenメソッドと同じ酷さで手に変換する。
-                    var ponderMove = board.SfenToMove(ex);
+                    var ponderMove = board.SfenToMove(ponderText);
 
                     // null && validateじゃないと設定不可。
                     if (ponderMove != null && ponderMove.Validate())
@@ -945,7 +945,7 @@ namespace WhaleWatcher.Usi.Engine
                         // 着手できるかどうかをチェックする。
                         if (!board.DoMove(ponderMove, MoveFlags.DoMoveDefault))
                         {
-                            throw new UsiException(ex + ": 先読み手が正しくありません。");
+                            throw new UsiException(ponderText + ": 先読み手が正しくありません。");
                         }
 
                         ponder = ponderMove;
@@ -1089,13 +1089,13 @@ namespace WhaleWatcher.Usi.Engine
 
             // A move that parses but can't be played on the current board is reported as null
             // rather than raising.
-            var moveString = CurrBoard.SfenToMove(text);
-            if (moveString != null && !CurrBoard.CanMove(moveString, MoveFlags.CanMoveDefault))
+            var move = CurrBoard.SfenToMove(text);
+            if (move != null && !CurrBoard.CanMove(move, MoveFlags.CanMoveDefault))
             {
-                moveString = null;
+                move = null;
             }
 
-            return moveString;
+            return move;
         }
 
         /// <summary>
