@@ -1161,8 +1161,7 @@ namespace WhaleWatcher.Usi.Engine
         /// <param name="report">解析結果を追記する報告情報。</param>
         private void HandleInfoScore(Scanner scanner, UsiThinkReport report)
         {
-            string command;
-            switch (command = scanner.ParseText())
+            switch (scanner.ParseText())
             {
                 case "cp":
                     {
