@@ -62,14 +62,14 @@ namespace WhaleWatcher.View
 				this.bindings.Add(this.multiPVUpDown, "Value", this.model, "MultiPVCount", new ValueToDecimalConverter(typeof(int)), delegate(Control _, BindingPropertyChangedEventArgs __) {
 					this.MultiPVUpdated();
 				}, null);
-				UsiEngine engine = this.model.EngineList.FirstOrDefault<UsiEngine>();
+				UsiEngine engine = this.model.EngineList.FirstOrDefault();
 				if (engine != null) {
 					this.Text = "[" + engine.Name + "] 検討結果";
 				}
 			} else {
 				this.multiPVUpDown.Enabled = false;
 			}
-			this.bindings.Add(this.nodesLabel, "Text", this.model.EngineList.FirstOrDefault<UsiEngine>(), "Nodes");
+			this.bindings.Add(this.nodesLabel, "Text", this.model.EngineList.FirstOrDefault(), "Nodes");
 			ViewUtil.LoadLocationAndSize(this, this.bindings, "AS_AnalyzeFormOpened", "AS_AnalyzeFormLocation", "AS_AnalyzeFormSize");
 		}
 		
@@ -82,9 +82,9 @@ namespace WhaleWatcher.View
 		public void ReportListUpdated(UsiThinkReport[] reportList)
 		{
 			UsiThinkReport[] obj = (UsiThinkReport[])reportList.Clone();
-			Interlocked.Exchange<UsiThinkReport[]>(ref this.pendingReportList, obj);
+			Interlocked.Exchange(ref this.pendingReportList, obj);
 			FormsUtil.UIProcess(this, delegate {
-				UsiThinkReport[] obj2 = Interlocked.Exchange<UsiThinkReport[]>(ref this.pendingReportList, null);
+				UsiThinkReport[] obj2 = Interlocked.Exchange(ref this.pendingReportList, null);
 				if (obj2 == null) {
 					return;
 				}
@@ -92,13 +92,13 @@ namespace WhaleWatcher.View
 				where e != null
 				where e.Engine != null
 				where e.PVMove != null
-				select e).ToArray<UsiThinkReport>();
+				select e).ToArray();
 				DataGridViewRow[] array2 = (from e in array.SelectWithIndex(delegate(UsiThinkReport e, int i)
 				{
 					return this.CreateRow(i, e);
 				})
-				select e).ToArray<DataGridViewRow>();
-				this.PVSeqColumn.AutoSizeMode = (array2.Any<DataGridViewRow>() ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.Fill);
+				select e).ToArray();
+				this.PVSeqColumn.AutoSizeMode = (array2.Any() ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.Fill);
 				int num = -1;
 				if (this.thinkReportGrid.SelectedRows.Count > 0) {
 					num = this.thinkReportGrid.SelectedRows[0].Index;
@@ -156,7 +156,7 @@ namespace WhaleWatcher.View
 		private void UpdateValue(IEnumerable<UsiThinkReport> reportList)
 		{
 			Score score = (from e in reportList
-			select e.Score).FirstOrDefault<Score>();
+			select e.Score).FirstOrDefault();
 			if (score == null) {
 				score = new Score();
 			}
