@@ -81,34 +81,34 @@ namespace WhaleWatcher.View
 		
 		public void ReportListUpdated(UsiThinkReport[] reportList)
 		{
-			UsiThinkReport[] obj = (UsiThinkReport[])reportList.Clone();
-			Interlocked.Exchange(ref this.pendingReportList, obj);
+			UsiThinkReport[] copiedList = (UsiThinkReport[])reportList.Clone();
+			Interlocked.Exchange(ref this.pendingReportList, copiedList);
 			FormsUtil.UIProcess(this, delegate {
-				UsiThinkReport[] obj2 = Interlocked.Exchange(ref this.pendingReportList, null);
-				if (obj2 == null) {
+				UsiThinkReport[] pendingList = Interlocked.Exchange(ref this.pendingReportList, null);
+				if (pendingList == null) {
 					return;
 				}
-				UsiThinkReport[] array = (from e in obj2
+				UsiThinkReport[] reports = (from e in pendingList
 				where e != null
 				where e.Engine != null
 				where e.PVMove != null
 				select e).ToArray();
-				DataGridViewRow[] array2 = (from e in array.SelectWithIndex(delegate(UsiThinkReport e, int i)
+				DataGridViewRow[] rows = (from e in reports.SelectWithIndex(delegate(UsiThinkReport e, int i)
 				{
 					return this.CreateRow(i, e);
 				})
 				select e).ToArray();
-				this.PVSeqColumn.AutoSizeMode = (array2.Any() ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.Fill);
-				int num = -1;
+				this.PVSeqColumn.AutoSizeMode = (rows.Any() ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.Fill);
+				int selectedIndex = -1;
 				if (this.thinkReportGrid.SelectedRows.Count > 0) {
-					num = this.thinkReportGrid.SelectedRows[0].Index;
+					selectedIndex = this.thinkReportGrid.SelectedRows[0].Index;
 				}
 				this.thinkReportGrid.Rows.Clear();
-				this.thinkReportGrid.Rows.AddRange(array2);
-				if (num >= 0 && num < this.thinkReportGrid.Rows.Count) {
-					this.thinkReportGrid.Rows[num].Selected = true;
+				this.thinkReportGrid.Rows.AddRange(rows);
+				if (selectedIndex >= 0 && selectedIndex < this.thinkReportGrid.Rows.Count) {
+					this.thinkReportGrid.Rows[selectedIndex].Selected = true;
 				}
-				this.UpdateValue(array);
+				this.UpdateValue(reports);
 			});
 		}
 		
@@ -160,9 +160,9 @@ namespace WhaleWatcher.View
 			if (score == null) {
 				score = new Score();
 			}
-			Score score2 = score.Absolute;
-			this.scoreLabel.Text = this.ScoreToText(score2);
-			this.valueGraphControl.Value = score2.Value;
+			Score absoluteScore = score.Absolute;
+			this.scoreLabel.Text = this.ScoreToText(absoluteScore);
+			this.valueGraphControl.Value = absoluteScore.Value;
 		}
 		
 		private string EngineName(int index, UsiEngine engine)
@@ -186,15 +186,15 @@ namespace WhaleWatcher.View
 
 		private string ValueText(int value)
 		{
-			int num = Math.Abs(value);
+			int absValue = Math.Abs(value);
 			string text = (value >= 0) ? "先手" : "後手";
-			if (num < 300) {
+			if (absValue < 300) {
 				return "互角";
 			}
-			if (num < 800) {
+			if (absValue < 800) {
 				return text + "有利";
 			}
-			if (num < 2000) {
+			if (absValue < 2000) {
 				return text + "優勢";
 			}
 			return text + "勝勢";
@@ -202,9 +202,9 @@ namespace WhaleWatcher.View
 
 		public string ReportToText(UsiThinkReport report)
 		{
-			IEnumerable<string> enumerable = from e in report.PVSeq.Skip(1)
+			IEnumerable<string> moveTexts = from e in report.PVSeq.Skip(1)
 			select e.ToString();
-			return string.Join(" ", enumerable);
+			return string.Join(" ", moveTexts);
 		}
 
 		private void thinkReportGrid_CellMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
@@ -241,7 +241,7 @@ namespace WhaleWatcher.View
 			foreach (Move move in list) {
 				board.DoMove(move, MoveFlags.MoveAll);
 			}
-			foreach (Move move2 in list) {
+			foreach (Move move in list) {
 				board.Undo();
 			}
 			LibGlobal.AnotherBoardFormViewModel.Board = board;
