@@ -270,7 +270,7 @@ namespace WhaleWatcher.View {
     }
 
     protected override void WndProc(ref Message m) {
-      if (m.Msg == 0x214 && !Control.ModifierKeys.HasFlag(Keys.Shift)) { // WM_SIZING
+      if (m.Msg == ViewUtil.WM_SIZING && !Control.ModifierKeys.HasFlag(Keys.Shift)) { // WM_SIZING
         var scWidth = glContainer.ScreenWidth;
         var scHeight = glContainer.ScreenHeight;
         ViewUtil.ResizeAspectRatio(ref m, (double)scWidth / scHeight, sizeWithoutGLContainer.Width, sizeWithoutGLContainer.Height);
