@@ -79,19 +79,17 @@ namespace WhaleWatcher.View {
     }
 
     void InitializeElement() {
-      var backgroundElement = new GLBackgroundElement() {
+      BackgroundElement = new GLBackgroundElement() {
         BaseZOrder = 0,
         BaseScale = new Point3d(640, 360, 1),
       };
-      BackgroundElement = backgroundElement;
 
-      var gameElement = new GLShogiElement(LibGlobal.BoardModel) {
+      ShogiElement = new GLShogiElement(LibGlobal.BoardModel) {
         IsTimeVisible = true,
         BaseZOrder = 100,
         BaseScale = new Point3d(640, 360, 1),
         BoardOpacity = 0.6,
       };
-      ShogiElement = gameElement;
 
       // 100-101: 盤面オブジェクト
       // 102: 評価値オブジェクト
