@@ -200,15 +200,15 @@ namespace WhaleWatcher.View
         //View-------------------------------------------------------------------------------
         public void ReportListUpdated(UsiPriorityReport[] reportList)
         {
-            var report = (UsiPriorityReport[])reportList.Clone();
-            Interlocked.Exchange(ref this.pendingReportList, report);
+            var copiedList = (UsiPriorityReport[])reportList.Clone();
+            Interlocked.Exchange(ref this.pendingReportList, copiedList);
 
             this.UIProcess(() =>
             {
-                var p = Interlocked.Exchange(ref this.pendingReportList, null);
-                if(p == null) { return; }
+                var pendingList = Interlocked.Exchange(ref this.pendingReportList, null);
+                if(pendingList == null) { return; }
 
-                var reports = p.Where(e => e != null)
+                var reports = pendingList.Where(e => e != null)
                     .Where(e => e.Report.Engine != null)
                     .Where(e => e.Report.PVMove != null)
                     .ToArray();
@@ -230,8 +230,8 @@ namespace WhaleWatcher.View
                 }
 
                 // 評価値表示
-                var report2 = reports.Select(e => e.Report).FirstOrDefault();
-                this.UpdateValue(report2);
+                var firstReport = reports.Select(e => e.Report).FirstOrDefault();
+                this.UpdateValue(firstReport);
             });
         }
 
