@@ -66,9 +66,9 @@ namespace WhaleWatcher.View.Dialog {
 
 		private void InitializeBindings(NormalGameDialogViewModel model) {
 			var st = model.Settings;
-			var m = this.model.EngineDataList;
-			this.blackEngineControl.SetEngineList(m);
-			this.whiteEngineControl.SetEngineList(m);
+			var engineDataList = this.model.EngineDataList;
+			this.blackEngineControl.SetEngineList(engineDataList);
+			this.whiteEngineControl.SetEngineList(engineDataList);
 
 			// 先手
 			bindings.Add(blackEngineControl, "EngineName", st, "GM_BlackEngineName");
@@ -110,18 +110,18 @@ namespace WhaleWatcher.View.Dialog {
 
 		private void SelectEngine(Guid engineId, BWType turn) {
 
-			var s = this.model.EngineDataList;
-			var d = s.FirstOrDefault(e => e.Id == engineId);
+			var engineDataList = this.model.EngineDataList;
+			var data = engineDataList.FirstOrDefault(e => e.Id == engineId);
 
-			if (d == null) {
-				d = s[0];
+			if (data == null) {
+				data = engineDataList[0];
 			}
 
 			if (turn == BWType.Black) {
-				blackEngineControl.SelectedEngineData = d;
+				blackEngineControl.SelectedEngineData = data;
 
 			} else {
-				whiteEngineControl.SelectedEngineData = d;
+				whiteEngineControl.SelectedEngineData = data;
 
 			}
 		}
@@ -151,19 +151,19 @@ namespace WhaleWatcher.View.Dialog {
 
 		private void ShowEngineError(BWType turn, UsiEngineData data) {
 
-			string s = EnumEx.GetLabel(turn);
+			string turnLabel = EnumEx.GetLabel(turn);
 			if (data != null) {
 				DialogUtil.ShowError(string.Format(
 					"{1}番の思考エンジンの作成に失敗しました。{0}"
 					+ "エンジン名: {2}{0}{0}"
 					+ "他の思考エンジンを指定してください。"
-					, Environment.NewLine, s, data.Name));
+					, Environment.NewLine, turnLabel, data.Name));
 
 			} else {
 				DialogUtil.ShowError(string.Format(
 					"{1}番の思考エンジンの作成に失敗しました。{0}{0}"
 					+ "他の思考エンジンを指定してください。"
-					, Environment.NewLine, s));
+					, Environment.NewLine, turnLabel));
 
 			}
 		}
