@@ -18,12 +18,12 @@ namespace WhaleWatcher.ViewModel
             {
                 if (engine != null)
                 {
-                    engine.RemovePropertyChangedHandler(nameof(WhaleWatcher.Usi.UsiEngine.Name), OnEngineNameChanged);
+                    engine.RemovePropertyChangedHandler(nameof(UsiEngine.Name), OnEngineNameChanged);
                 }
                 engine = value;
                 if (engine != null)
                 {
-                    engine.AddPropertyChangedHandler(nameof(WhaleWatcher.Usi.UsiEngine.Name), OnEngineNameChanged);
+                    engine.AddPropertyChangedHandler(nameof(UsiEngine.Name), OnEngineNameChanged);
                 }
                 OnEngineNameChanged(this, null);
             }
