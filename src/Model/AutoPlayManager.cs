@@ -50,16 +50,16 @@ namespace WhaleWatcher.Model
                 index = CircularIndex(index + 1, minIndex, maxIndex);
                 // A gap in the MultiPV numbers gives null here. The loop then moves on to the next
                 // number.
-                AutoPlayEx list = autoPlayList.FirstOrDefault(c => (index == c.MultiPV));
-                if (list != null && list.MaxMoveCount >= Global.Settings.SD_AutoPlayMinimumMoveCount)
+                AutoPlayEx autoPlay = autoPlayList.FirstOrDefault(c => (index == c.MultiPV));
+                if (autoPlay != null && autoPlay.MaxMoveCount >= Global.Settings.SD_AutoPlayMinimumMoveCount)
                 {
                     // MaxMoveCount is capped to the configured maximum on the chosen entry itself,
                     // so the change persists on the stored object.
-                    list.MaxMoveCount = Math.Min(list.MaxMoveCount, Global.Settings.SD_AutoPlayMaximumMoveCount);
+                    autoPlay.MaxMoveCount = Math.Min(autoPlay.MaxMoveCount, Global.Settings.SD_AutoPlayMaximumMoveCount);
                     // The next call resumes after this MultiPV number, which gives the round-robin
                     // order.
-                    prevIndex = list.MultiPV;
-                    return list;
+                    prevIndex = autoPlay.MultiPV;
+                    return autoPlay;
                 }
             }
 
