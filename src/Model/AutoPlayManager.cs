@@ -144,14 +144,14 @@ namespace WhaleWatcher.Model
         public AutoPlayPicker AutoPlayPicker
         {
             get { return this.GetValue<AutoPlayPicker>("AutoPlayPicker"); }
-            set { this.SetValue<AutoPlayPicker>("AutoPlayPicker", value); }
+            set { this.SetValue("AutoPlayPicker", value); }
         }
 
         /// <summary>自動再生の実行権があるかどうか。</summary>
         public bool IsHandleAutoPlay
         {
             get { return this.GetValue<bool>("IsHandleAutoPlay"); }
-            set { this.SetValue<bool>("IsHandleAutoPlay", value); }
+            set { this.SetValue("IsHandleAutoPlay", value); }
         }
 
         /// <summary>自動再生の実行権があるかどうかが変更された時に呼ばれる。</summary>
@@ -167,7 +167,7 @@ namespace WhaleWatcher.Model
         public bool IsPlaying
         {
             get { return this.GetValue<bool>("IsPlaying"); }
-            private set { this.SetValue<bool>("IsPlaying", value); }
+            private set { this.SetValue("IsPlaying", value); }
         }
 
         /// <summary>[自動再生処理] 自動再生を一つ追加する際に呼ばれる。</summary>
