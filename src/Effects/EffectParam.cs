@@ -208,11 +208,11 @@ namespace WhaleWatcher.Effects
         {
             // Screen position of the square, computed by the board element for its current view
             // side.
-            PointF square2 = shogi.SquareToPoint(square);
+            PointF squarePoint = shogi.SquareToPoint(square);
             Color turnColor = GetTurnColor(turn);
 
             this.Square = square;
-            this.Coord = new Point(square2.X, square2.Y, 0.0);
+            this.Coord = new Point(squarePoint.X, squarePoint.Y, 0.0);
             // The color is written as #AARRGGBB in uppercase hex. Black uses Color.Red, which
             // gives "#FFFF0000".
             this.TurnColor = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", turnColor.A, turnColor.R, turnColor.G, turnColor.B);
@@ -261,15 +261,15 @@ namespace WhaleWatcher.Effects
         public PieceTookEffectParam(GLShogiElement shogi, BWType turn, Square square, Piece tookPiece)
             : base(shogi, turn, square)
         {
-            PointF square2 = shogi.SquareToPoint(square);
+            PointF squarePoint = shogi.SquareToPoint(square);
             // The hand position is looked up for the capturing side's turn, because the taken
             // piece goes into that side's hand.
             var hand = shogi.HandPieceToPoint(tookPiece.PieceType, turn);
 
             // Vector from the board square to the matching hand-piece slot, both in screen
             // coordinates.
-            PointF handPiece = PointF.Subtract(hand, new SizeF(square2));
-            var handPiece2 = new Pointd(handPiece.X, handPiece.Y);
+            PointF handPiece = PointF.Subtract(hand, new SizeF(squarePoint));
+            var handPieceXY = new Pointd(handPiece.X, handPiece.Y);
 
             // Adding PI flips the direction so the angle points from the hand back toward the
             // square. For example, with the hand 100 units right of the square (100, 0), Atan2
@@ -278,7 +278,7 @@ namespace WhaleWatcher.Effects
             double startAngle = MathEx.ToDeg(rad);
 
             this.StartAngle = startAngle;
-            this.HandPieceXY = handPiece2;
+            this.HandPieceXY = handPieceXY;
         }
 
 
@@ -321,7 +321,7 @@ namespace WhaleWatcher.Effects
                 .Select(c => ViewFlip(c.Square, turn))
                 .Select(c => ViewFlip(c, shogi.ViewSide));
 
-            PointF square2 = shogi.SquareToPoint(square);
+            PointF squarePoint = shogi.SquareToPoint(square);
 
             // Particles start at 0 degrees for squares on files 1 to 4 and at 180 degrees for
             // files 5 to 9, so they fly toward the board's far side.
@@ -336,7 +336,7 @@ namespace WhaleWatcher.Effects
             this.CastleNameLength = castle.Name.Length;
             this.CastleImageName = castleImageName;
             this.ParticleStartAngle = particleStartAngle;
-            this.ParticleStartXY = new Pointd(square2.X, square2.Y);
+            this.ParticleStartXY = new Pointd(squarePoint.X, squarePoint.Y);
             this.Squares = new SquareCollection(ss);
         }
 
