@@ -20,11 +20,11 @@ namespace WhaleLibrary.Model
 
         private static string ValueText(int value)
         {
-            var num = Math.Abs(value);
+            var absValue = Math.Abs(value);
             var side = value >= 0 ? "先手" : "後手";
-            if (num < 300) return "互角";
-            if (num < 800) return side + "有利";
-            if (num < 2000) return side + "優勢";
+            if (absValue < 300) return "互角";
+            if (absValue < 800) return side + "有利";
+            if (absValue < 2000) return side + "優勢";
             return side + "勝勢";
         }
 
