@@ -47,7 +47,7 @@ namespace WhaleWatcher.AppModes
 		{
 			get
 			{
-				if ((AppMode.Current == null)) {
+				if (AppMode.Current == null) {
 					return AppModeType.None;
 				}
 
@@ -58,18 +58,18 @@ namespace WhaleWatcher.AppModes
 		public static void NextMode(AppMode mode)
 		{
 			if (FormsUtil.InvokeRequired()) {
-				throw (new InvalidOperationException("AppMode.NextModeメソッドはUIスレッド上から呼ぶ必要があります。"));
+				throw new InvalidOperationException("AppMode.NextModeメソッドはUIスレッド上から呼ぶ必要があります。");
 			}
 
-			if ((mode == null)) {
-				mode = (new AppNoneMode());
+			if (mode == null) {
+				mode = new AppNoneMode();
 			}
 
-			if ((AppMode.Current != null)) {
-				var mode_type = AppMode.Current.ModeType;
+			if (AppMode.Current != null) {
+				var modeType = AppMode.Current.ModeType;
 				AppMode.Current.StopMode();
 				AppMode.Current.Dispose();
-				Log.Info("'{0}'を終了しました。", new object[] {mode_type.GetLabel()});
+				Log.Info("'{0}'を終了しました。", new object[] {modeType.GetLabel()});
 			}
 
 			try {
@@ -82,8 +82,8 @@ namespace WhaleWatcher.AppModes
 				Util.ThrowIfFatal(e);
 				Log.ErrorException(e, "'{0}'への移行に失敗しました。", new object[] {mode.ModeType.GetLabel()});
 
-				if ((mode.ModeType == AppModeType.None)) {
-					throw (e);
+				if (mode.ModeType == AppModeType.None) {
+					throw e;
 				}
 				else {
 					AppMode.Current = null;
@@ -112,7 +112,7 @@ namespace WhaleWatcher.AppModes
 
 		private void Dispose(bool disposing)
 		{
-			if ((this.disposed == false)) {
+			if (this.disposed == false) {
 				this.OnDisposed(disposing);
 				this.disposed = true;
 			}
@@ -147,7 +147,7 @@ namespace WhaleWatcher.AppModes
 		public void StartMode()
 		{
 			if (this.IsModeStarted) {
-				throw (new InvalidOperationException());
+				throw new InvalidOperationException();
 			}
 
 			this.IsModeStarted = true;
@@ -166,13 +166,13 @@ namespace WhaleWatcher.AppModes
 			LibGlobal.MainBoardModel.CanArrowVisibleMode = false;
 			LibGlobal.MainBoardModel.MoveArrowList = null;
 
-			if ((LibGlobal.AutoPlayManager != null)) {
+			if (LibGlobal.AutoPlayManager != null) {
 				LibGlobal.AutoPlayManager.IsHandleAutoPlay = false;
 				LibGlobal.AutoPlayManager.AutoPlayPicker = new AutoPlayPicker();
 				LibGlobal.AutoPlayManager.StopAndClearAutoPlay(true);
 			}
 
-			if ((LibGlobal.EffectManager != null)) {
+			if (LibGlobal.EffectManager != null) {
 				LibGlobal.EffectManager.InTheBackgroundEffectEnabledMode = false;
 				LibGlobal.EffectManager.InTheCastleEffectEnabledMode = false;
 				LibGlobal.EffectManager.InitEffect(LibGlobal.NodeTree.ViewBoard.Turn);
@@ -180,7 +180,7 @@ namespace WhaleWatcher.AppModes
 			}
 
 
-			if ((this.ModeType != AppModeType.None)) {
+			if (this.ModeType != AppModeType.None) {
 				LibGlobal.MainBoardModel.EvaluationScore = new Score();
 				LibGlobal.MainBoardModel.VariationScore = null;
 				LibGlobal.MainBoardModel.IsUseEvaluationElement2 = false;
@@ -190,8 +190,8 @@ namespace WhaleWatcher.AppModes
 				LibGlobal.GameModel.BlackEngine = null;
 				LibGlobal.GameModel.WhiteEngine = null;
 
-				if (((this.ModeType != AppModeType.Game) && (this.ModeType != AppModeType.CsaGame))) {
-					if ((LibGlobal.InfoForm != null)) {
+				if ((this.ModeType != AppModeType.Game) && (this.ModeType != AppModeType.CsaGame)) {
+					if (LibGlobal.InfoForm != null) {
 						LibGlobal.InfoForm.Close();
 					}
 				}
@@ -221,56 +221,56 @@ namespace WhaleWatcher.AppModes
 
 		public virtual void OnResign()
 		{
-			throw (new NotImplementedException());
+			throw new NotImplementedException();
 		}
 
 		public virtual void OnMulligan()
 		{
-			throw (new NotImplementedException());
+			throw new NotImplementedException();
 		}
 
 		public virtual void OnImmediateMove()
 		{
-			throw (new NotImplementedException());
+			throw new NotImplementedException();
 		}
 
 		public virtual void OnInterrupt()
 		{
-			throw (new NotImplementedException());
+			throw new NotImplementedException();
 		}
 
 		public void QueryCommand(CanExecuteRelayEventArgs e)
 		{
-			if (((e.Command == LibCommands.LoadKifFile)
+			if ((e.Command == LibCommands.LoadKifFile)
 				|| (e.Command == LibCommands.SaveAsKifFile)
 				|| (e.Command == LibCommands.CopyKifuAsKif)
 				|| (e.Command == LibCommands.CopyKifuAsKi2)
 				|| (e.Command == LibCommands.CopyKifuAsCsa)
 				|| (e.Command == LibCommands.CopyBoardAsKif)
 				|| (e.Command == LibCommands.CopyBoardAsCsa)
-				|| (e.Command == LibCommands.PasteKifu))) {
+				|| (e.Command == LibCommands.PasteKifu)) {
 				e.CanExecute = true;
 			}
-			else if (((e.Command == LibCommands.OpenEngineListDialog)
+			else if ((e.Command == LibCommands.OpenEngineListDialog)
 				|| (e.Command == LibCommands.OpenKifuWindow)
 				|| (e.Command == LibCommands.OpenScoreGraph)
 				|| (e.Command == LibCommands.OpenInfoWindow)
 				|| (e.Command == LibCommands.OpenAnotherBoardWindow)
 				|| (e.Command == LibCommands.OpenDebugWindow)
-				|| (e.Command == Commands.OpenSettingDialog))) {
+				|| (e.Command == Commands.OpenSettingDialog)) {
 				e.CanExecute = true;
 			}
-			else if ((e.Command == LibCommands.FlipViewSide)) {
+			else if (e.Command == LibCommands.FlipViewSide) {
 				e.CanExecute = true;
 			}
-			else if (((e.Command == LibCommands.GotoFirstState)
+			else if ((e.Command == LibCommands.GotoFirstState)
 				|| (e.Command == LibCommands.GotoLastState)
 				|| (e.Command == LibCommands.MoveUndo)
 				|| (e.Command == LibCommands.MoveRedo)
 				|| (e.Command == LibCommands.MoveUndoContinue)
 				|| (e.Command == LibCommands.MoveRedoContinue)
 				|| (e.Command == LibCommands.MoveStop)
-				|| (e.Command == LibCommands.ReturnToMain))) {
+				|| (e.Command == LibCommands.ReturnToMain)) {
 				e.CanExecute = true;
 			}
 
