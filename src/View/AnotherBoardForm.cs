@@ -260,7 +260,7 @@ namespace WhaleWatcher.View
 		    // Without Shift, the sizing rectangle is forced to the GL screen's aspect ratio, e.g.
 		    // 640/360 ≈ 1.78, applied only to the GL area, with the toolbar and border size
 		    // subtracted first. Holding Shift allows free resizing.
-		    ViewUtil.ResizeAspectRatio(ref m, (double)width / (double)height, this.sizeWithoutGLContainer.Width, this.sizeWithoutGLContainer.Height);
+		    ViewUtil.ResizeAspectRatio(ref m, (double)width / height, this.sizeWithoutGLContainer.Width, this.sizeWithoutGLContainer.Height);
 		}
 	    }
 	    base.WndProc(ref m);
