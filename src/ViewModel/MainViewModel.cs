@@ -74,10 +74,10 @@ namespace WhaleWatcher.ViewModel
         /// </summary>
         private NotifyCollection<ImageData> CreateImageList(string typeDir, Bitmap defaultImage)
         {
-            var emptyData = new ImageData(DefaultImageTitle, defaultImage, false);
+            var defaultData = new ImageData(DefaultImageTitle, defaultImage, false);
             var loadedList = LoadImageList(typeDir);
             var result = new NotifyCollection<ImageData>();
-            result.Add(emptyData);
+            result.Add(defaultData);
             loadedList.ForEach(c => result.Add(c));
             return result;
         }
