@@ -239,6 +239,9 @@ namespace WhaleWatcher.Model
             // attempted.
             if (autoPlay == null || !autoPlay.Validate()) { return; }
 
+            // The Stopped handler is attached once, as the replay is queued (a picked replay may
+            // play again), so the manager learns when each play ends and can start the next one.
+            autoPlay.Stopped += (_, __) => OnAutoPlayStopped();
             PushAutoPlay(autoPlay);
             BeginAutoPlay();
         }
@@ -272,10 +275,7 @@ namespace WhaleWatcher.Model
                     // 再生する自動再生を取り出す。
                     AutoPlayEx autoPlay = PopAutoPlay(Global.ShogiElement);
                     if (autoPlay == null) { return; }
-                    // The Stopped handler is attached on the first play (a replay keeps it) so the
-                    // manager learns when this replay ends and can start the next one.
                     autoPlay.PlayedCount++;
-                    if (autoPlay.PlayedCount == 1) autoPlay.Stopped += (_, __) => OnAutoPlayStopped();
 
                     // Clone して表示しているなら、ビューを変更する。
                     if (autoPlay.IsCloneBoard)
